@@ -1,0 +1,8 @@
+/// <summary>
+/// How a sprite plays its frames
+/// </summary>
+public enum ChangeType
+{
+	None,
+	StartToEnd
+}

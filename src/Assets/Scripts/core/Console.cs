@@ -1,0 +1,7 @@
+/// <summary>
+/// The developer console; this build has none to open
+/// </summary>
+public static class Console
+{
+	public static bool visible;
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A group of elements, shown and hidden together
+/// </summary>
+public class GameContainer : GameElement
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The inventory panel
+/// </summary>
+public class InventoryPanel : GenericPanel<InventoryPanel>
+{
+}

@@ -1,0 +1,15 @@
+using System;
+
+/// <summary>
+/// A sprite's frames playing once; onFinish is raised at the last frame
+/// </summary>
+public class SpriteAnimation
+{
+	public readonly ChangeType type;
+	public Action onFinish;
+
+	public SpriteAnimation(ChangeType type)
+	{
+		this.type = type;
+	}
+}

@@ -1,0 +1,65 @@
+// A run of the game through the player, for a test: its own data folder and a fixed seed; the
+// player's output is kept, and every error the game logs is collected.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Player;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+	public sealed class Game : IDisposable
+	{
+		public readonly string data;
+		public readonly StringWriter output = new StringWriter();
+		public readonly List<string> errors = new List<string>();
+		readonly Session m_session;
+
+		public Game(string scene = "main_menu", bool phone = false, string data = null)
+		{
+			this.data = data ?? Path.Combine(Path.GetTempPath(), "shaman-tests", Guid.NewGuid().ToString("N"));
+			Application.logMessageReceived += OnLog;
+			m_session = new Session(this.data, 7, phone, output);
+			m_session.Start(scene);
+		}
+
+		// The main menu of a new game, with the player created in the first-start dialog.
+		public static Game WithPlayer(string name = "Ann", bool phone = false)
+		{
+			var game = new Game("main_menu", phone);
+			game.Do("type " + name, "key Return");
+			return game;
+		}
+
+		void OnLog(string condition, string stackTrace, LogType type)
+		{
+			if (type == LogType.Exception)
+			{
+				errors.Add(condition + "\n" + stackTrace);
+			}
+		}
+
+		public void Do(params string[] commands)
+		{
+			foreach (string command in commands)
+			{
+				m_session.Execute(command);
+			}
+		}
+
+		public bool quit
+		{
+			get { return m_session.quit; }
+		}
+
+		public void Dispose()
+		{
+			m_session.Stop();
+			Application.logMessageReceived -= OnLog;
+			Assert.Empty(errors);
+		}
+	}
+}
