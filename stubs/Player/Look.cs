@@ -27,6 +27,11 @@ namespace Player
 			IEnumerable<GameObject> roots = PlayerLoop.objects.Where(go => go.transform.parent == null && go.activeInHierarchy);
 			foreach (GameObject root in roots.OrderBy(go => go.transform.position.z))
 			{
+				var source = root.GetComponent<AudioSource>();
+				if (source != null && !source.isPlaying)
+				{
+					continue;
+				}
 				var screen = root.GetComponent<Screen>();
 				if (screen != null && screen.opacity == 0f)
 				{
@@ -45,11 +50,12 @@ namespace Player
 		{
 			Vector3 p = go.transform.position;
 			Renderer renderer = go.GetComponent<Renderer>();
-			if (!go.activeSelf || p.x < 0 || p.y < 0 || p.x > UnityEngine.Screen.width || p.y > UnityEngine.Screen.height)
+			if (!go.activeSelf)
 			{
 				return;
 			}
-			if (renderer == null || renderer.enabled)
+			bool onScreen = p.x >= 0 && p.y >= 0 && p.x <= UnityEngine.Screen.width && p.y <= UnityEngine.Screen.height;
+			if (onScreen && (renderer == null || renderer.enabled))
 			{
 				output.WriteLine(indent + Describe(go));
 			}
