@@ -50,6 +50,22 @@ namespace Tests
 			}
 		}
 
+		// The object of that name, as the player's commands name it (NAME or NAME#n).
+		public static GameObject Find(string name)
+		{
+			return Look.Find(name);
+		}
+
+		public static T Get<T>(string name) where T : Component
+		{
+			return Find(name).GetComponent<T>();
+		}
+
+		public static string Text(string name)
+		{
+			return Get<TextMesh>(name).text;
+		}
+
 		public bool quit
 		{
 			get { return m_session.quit; }

@@ -9,7 +9,7 @@ namespace Player
 {
 	public static class Look
 	{
-		// The object of that name (NAME, or NAME#n for the n-th of the name), shown or not.
+		// The object of that name (NAME, or NAME#n for the n-th of the name in the order look shows them), shown or not.
 		public static GameObject Find(string name)
 		{
 			int n = 1;
@@ -18,17 +18,34 @@ namespace Player
 			{
 				name = name.Substring(0, hash);
 			}
-			return PlayerLoop.objects.Where(go => go.name == name).Skip(n - 1).FirstOrDefault();
+			return Roots().SelectMany(Hierarchy).Where(go => go.name == name).Skip(n - 1).FirstOrDefault();
+		}
+
+		// The scenes' roots, the front one first.
+		static IEnumerable<GameObject> Roots()
+		{
+			return PlayerLoop.objects.Where(go => go.transform.parent == null).OrderBy(go => go.transform.position.z);
+		}
+
+		static IEnumerable<GameObject> Hierarchy(GameObject go)
+		{
+			yield return go;
+			for (int i = 0; i < go.transform.childCount; i++)
+			{
+				foreach (GameObject child in Hierarchy(go.transform.GetChild(i).gameObject))
+				{
+					yield return child;
+				}
+			}
 		}
 
 		public static void Write(TextWriter output)
 		{
 			output.WriteLine("window " + UnityEngine.Screen.width + "x" + UnityEngine.Screen.height + (UnityEngine.Screen.fullScreen ? ", full screen" : "") + ", " + (Cursor.visible ? "system" : "custom") + " cursor");
-			IEnumerable<GameObject> roots = PlayerLoop.objects.Where(go => go.transform.parent == null && go.activeInHierarchy);
-			foreach (GameObject root in roots.OrderBy(go => go.transform.position.z))
+			foreach (GameObject root in Roots().Where(go => go.activeSelf))
 			{
 				var source = root.GetComponent<AudioSource>();
-				if (source != null && !source.isPlaying)
+				if (source != null && !source.isPlaying && root.GetComponent<MonoBehaviour>() == null)
 				{
 					continue;
 				}
@@ -76,6 +93,10 @@ namespace Player
 				parts.Add("\"" + text.text.Replace("\n", "\\n") + "\"");
 			}
 			var sprite = main as Sprite;
+			if (sprite != null && sprite.texture != null)
+			{
+				parts.Add("picture " + sprite.texture.name);
+			}
 			if (sprite != null && sprite.framesCount > 1)
 			{
 				parts.Add("frame " + sprite.frame + "/" + sprite.framesCount);

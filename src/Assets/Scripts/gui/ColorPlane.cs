@@ -21,6 +21,6 @@ public class ColorPlane : MouseResponder
 	public override bool Contains(Vector2 point)
 	{
 		Vector3 p = transform.position;
-		return point.x >= p.x && point.y >= p.y && point.x <= p.x + m_size.x && point.y <= p.y + m_size.y;
+		return point.x >= p.x && point.y >= p.y && point.x < p.x + m_size.x && point.y < p.y + m_size.y;
 	}
 }
