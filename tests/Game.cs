@@ -1,5 +1,5 @@
 // A run of the game through the player, for a test: its own data folder and a fixed seed; the
-// player's output is kept, and every error the game logs is collected.
+// player's output (with the sounds it prints) is kept, and every error the game logs is collected.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,11 +17,13 @@ namespace Tests
 		public readonly StringWriter output = new StringWriter();
 		public readonly List<string> errors = new List<string>();
 		readonly Session m_session;
+		readonly TextWriter m_console = System.Console.Out;
 
 		public Game(string scene = "main_menu", bool phone = false, string data = null)
 		{
 			this.data = data ?? Path.Combine(Path.GetTempPath(), "shaman-tests", Guid.NewGuid().ToString("N"));
 			Application.logMessageReceived += OnLog;
+			System.Console.SetOut(output);
 			m_session = new Session(this.data, 7, phone, output);
 			m_session.Start(scene);
 		}
@@ -74,6 +76,7 @@ namespace Tests
 		public void Dispose()
 		{
 			m_session.Stop();
+			System.Console.SetOut(m_console);
 			Application.logMessageReceived -= OnLog;
 			Assert.Empty(errors);
 		}
