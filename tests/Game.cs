@@ -68,6 +68,22 @@ namespace Tests
 			return Get<TextMesh>(name).text;
 		}
 
+		// The object's name as the player's commands give it: NAME#n.
+		public static string NameOf(GameObject target)
+		{
+			int n = 1;
+			while (Find(target.name + "#" + n) != target)
+			{
+				n++;
+			}
+			return target.name + "#" + n;
+		}
+
+		public void Click(GameObject target)
+		{
+			Do("click " + NameOf(target));
+		}
+
 		public bool quit
 		{
 			get { return m_session.quit; }

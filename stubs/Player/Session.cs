@@ -146,7 +146,7 @@ namespace Player
 			}
 			Press();
 			MouseResponder.pointerTarget = null;
-			const int steps = 10;
+			const int steps = 15;
 			for (int i = 1; i <= steps; i++)
 			{
 				UnityEngine.Input.mousePosition = from + new Vector2((to.x - from.x) * i / steps, (to.y - from.y) * i / steps);
@@ -178,17 +178,40 @@ namespace Player
 				m_out.WriteLine("nothing is named " + argument);
 				return false;
 			}
-			point = target.transform.position;
-			MouseResponder.pointerTarget = target;
-			UnityEngine.Input.mousePosition = point;
-			Frames(1);
 			MouseResponder responder = target.GetComponent<MouseResponder>();
-			if (responder == null || MouseResponder.Pick(point) != responder || !responder.enabled)
+			if (responder == null || !responder.enabled || !Visible(responder, target, out point))
 			{
 				m_out.WriteLine(argument + " is out of the mouse's reach");
 				return false;
 			}
+			UnityEngine.Input.mousePosition = point;
+			Frames(1);
 			return true;
+		}
+
+		// A point where the mouse reaches the object, as a user would find one: its middle, or another
+		// point of its picture that nothing nearer covers. An object with no picture is aimed at by name.
+		static bool Visible(MouseResponder responder, GameObject target, out Vector2 point)
+		{
+			point = target.transform.position;
+			var sprite = responder as Sprite;
+			if (sprite != null && sprite.Contains(point))
+			{
+				MouseResponder.pointerTarget = null;
+				float reach = Math.Max(sprite.width * target.transform.localScale.x, sprite.height * target.transform.localScale.y);
+				for (int i = -1; i < 121; i++)
+				{
+					Vector2 candidate = i < 0 ? point : point + new Vector2(reach * ((i % 11) / 10f - 0.5f), reach * ((i / 11) / 10f - 0.5f));
+					if (sprite.Contains(candidate) && MouseResponder.Pick(candidate) == responder)
+					{
+						point = candidate;
+						return true;
+					}
+				}
+				return false;
+			}
+			MouseResponder.pointerTarget = target;
+			return MouseResponder.Pick(point) == responder;
 		}
 
 		static bool TryPoint(string[] words, int index, out Vector2 point)
