@@ -16,7 +16,7 @@ public class SlidersGame
 	public static void GenerateSliders(string group, int chapter, int pieces = 10)
 	{
 		slidersList.Clear();
-		Texture2D texture = Resources.Load ("story_pics\\" + group + "\\" + chapter + "\\1") as Texture2D;
+		Texture2D texture = Resources.Load ("story_pics/" + group + "/" + chapter + "/1") as Texture2D;
 		slidersCount = pieces;
 		sliderWidth = texture.width / pieces;
 
