@@ -36,10 +36,5 @@ namespace UnityEngine
 		{
 			return m_gameObject.GetComponentsInChildren<T>(includeInactive);
 		}
-
-		public T GetComponentInParent<T>()
-		{
-			return m_gameObject.GetComponentInParent<T>();
-		}
 	}
 }

@@ -15,10 +15,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -119,19 +115,6 @@ namespace UnityEngine
 			{
 				Collect(go.transform.GetChild(i).gameObject, found, includeInactive);
 			}
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = transform; t != null; t = t.parent)
-			{
-				T found = t.gameObject.GetComponent<T>();
-				if (found != null)
-				{
-					return found;
-				}
-			}
-			return default(T);
 		}
 
 		public static GameObject Find(string name)

@@ -29,12 +29,5 @@ namespace UnityEngine
 		{
 			m_floats[propertyName] = value;
 		}
-
-		public float GetFloat(string propertyName)
-		{
-			float value;
-			m_floats.TryGetValue(propertyName, out value);
-			return value;
-		}
 	}
 }
