@@ -93,7 +93,7 @@ namespace Player
 				parts.Add("\"" + text.text.Replace("\n", "\\n") + "\"");
 			}
 			var sprite = main as Sprite;
-			if (sprite != null && sprite.texture != null)
+			if (sprite != null && sprite.texture != null && sprite.texture.name.Length > 0)
 			{
 				parts.Add("picture " + sprite.texture.name);
 			}
