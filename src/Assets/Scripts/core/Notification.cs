@@ -3,12 +3,10 @@
 /// </summary>
 public class Notification
 {
-	public readonly string name;
 	public readonly object sender;
 
-	public Notification(string name, object sender)
+	public Notification(object sender)
 	{
-		this.name = name;
 		this.sender = sender;
 	}
 }

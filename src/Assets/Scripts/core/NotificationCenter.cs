@@ -22,7 +22,7 @@ public static class NotificationCenter
 		List<Action<Notification>> observers;
 		if (s_observers.TryGetValue(name, out observers))
 		{
-			var notification = new Notification(name, sender);
+			var notification = new Notification(sender);
 			foreach (Action<Notification> handler in observers.ToArray())
 			{
 				handler(notification);

@@ -143,7 +143,7 @@ public class Sprite : MouseResponder
 
 	public SpriteAnimation PlayAnimation(ChangeType type)
 	{
-		m_animation = new SpriteAnimation(type);
+		m_animation = new SpriteAnimation();
 		m_animationTime = 0f;
 		m_frame = 0;
 		return m_animation;

@@ -5,11 +5,5 @@ using System;
 /// </summary>
 public class SpriteAnimation
 {
-	public readonly ChangeType type;
 	public Action onFinish;
-
-	public SpriteAnimation(ChangeType type)
-	{
-		this.type = type;
-	}
 }
