@@ -136,7 +136,8 @@ namespace UnityEngine
 			{
 				load();
 			}
-			foreach (MonoBehaviour mb in Behaviours())
+			List<MonoBehaviour> behaviours = Behaviours();
+			foreach (MonoBehaviour mb in behaviours)
 			{
 				if (!mb.m_started && mb.m_awoken && !mb.m_destroyed && mb.isActiveAndEnabled)
 				{
@@ -144,7 +145,7 @@ namespace UnityEngine
 					Send(mb, "Start");
 				}
 			}
-			foreach (MonoBehaviour mb in Behaviours())
+			foreach (MonoBehaviour mb in behaviours)
 			{
 				if (mb.m_started && !mb.m_destroyed && mb.isActiveAndEnabled)
 				{

@@ -31,15 +31,16 @@ public class GameElement : MonoBehaviourEx
 		{
 			m_opacity = value;
 			TextMesh text = GetComponent<TextMesh>();
+			Renderer picture = GetComponent<Renderer>();
 			if (text != null)
 			{
 				text.FadeInOldWay(value);
 			}
-			else if (GetComponent<Renderer>() != null)
+			else if (picture != null)
 			{
-				Color color = GetComponent<Renderer>().material.color;
+				Color color = picture.material.color;
 				color.a = value;
-				GetComponent<Renderer>().material.color = color;
+				picture.material.color = color;
 			}
 		}
 	}
