@@ -88,7 +88,7 @@ namespace Tests
 		{
 			using (var game = Game.WithPlayer())
 			{
-				game.Do("click m_optionsButton", "drag m_sliderMusicVolume 100 0", "drag m_sliderSoundVolume 300 0");
+				game.Do("click m_optionsButton", "drag m_knob 100 0", "drag m_knob#2 300 0");
 				Assert.Equal(0.25f, AudioSystem.MusicVolume);
 				Assert.Equal(0.75f, AudioSystem.SoundVolume);
 				game.Do("click m_fullScreenCheckBox", "click m_customCursorCheckBox");

@@ -27,6 +27,7 @@ public class ScrollBar : MouseResponder
 	private void Awake()
 	{
 		onMouseDown += bar => App.TrackMouse(Drag, Drag);
+		m_knob.onMouseDown += onMouseDown;
 	}
 
 	private void Drag(Vector2 point)
