@@ -7,10 +7,18 @@ namespace Tests
 {
 	public class HiddenObjectTests
 	{
-		// A player in the level, its help closed and the free hint gone.
-		static Game Level(int level)
+		// A player in the level, its help closed and the free hint gone; crystals and sand watches kept from earlier levels.
+		static Game Level(int level, int crystals = 0, int sandWatches = 0)
 		{
 			Game game = Game.WithPlayer();
+			if (crystals > 0)
+			{
+				GameState.Set("crystals_count", crystals);
+			}
+			if (sandWatches > 0)
+			{
+				GameState.Set("sand_watch_count", sandWatches);
+			}
 			game.Do("click m_mapButton");
 			LevelController.StartLevel(level);
 			game.Do("wait 1", "click m_btnOk", "wait 3");
@@ -197,8 +205,10 @@ namespace Tests
 		[Fact]
 		public void FindingAllWinsTheLevel()
 		{
-			using (Game game = Level(1))
+			using (Game game = Level(1, crystals: 4, sandWatches: 2))
 			{
+				Assert.Equal(3, Game.Get<Sprite>("m_hintFill").frame);
+				game.Do("click m_sandWatch");
 				foreach (List<GameObject> set in Sets())
 				{
 					Find(game, set);
@@ -211,6 +221,8 @@ namespace Tests
 				Assert.Equal(12000 + 500 + 5 * 6 + (int)GameState.Get("stats_comboscore"), GameState.Get("stats_levelscore"));
 				Assert.True(GameState.Has("level_1_completed"));
 				Assert.Equal("1", GameState.Get("max_level"));
+				Assert.Equal(4, GameState.Get("crystals_count"));
+				Assert.Equal(1, GameState.Get("sand_watch_count"));
 			}
 		}
 

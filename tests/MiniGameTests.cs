@@ -58,6 +58,28 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ReplayingAMemoryLevelAwardsSandWatchesByTheNewScore()
+		{
+			using (Game game = Game.WithPlayer())
+			{
+				GameState.Set("sand_watch_count", 3f);
+				GameState.Set("level_4_score", 14590f);
+				GameState.Set("level_4_count_of_get_SW", 3);
+				Profiles.current.options.gameType = 1;
+				game.Do("click m_mapButton");
+				LevelController.StartLevel(4);
+				game.Do("wait 1", "click m_btnOk", "wait 170");
+				foreach (IGrouping<string, MemoryGenerator.Cell> pair in MemoryGenerator.gameCells.GroupBy(c => c.pairID).ToList())
+				{
+					Turn(game, pair.First(), pair.Last());
+				}
+				game.Do("wait 1");
+				Assert.Equal(1, GameState.Get("level_4_count_of_get_SW"));
+				Assert.Equal(1f, GameState.Get("sand_watch_count"));
+			}
+		}
+
+		[Fact]
 		public void MemoryLayersBelowOpenWhenTheCardsOverThemGo()
 		{
 			using (Game game = Level(18))

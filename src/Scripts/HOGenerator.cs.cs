@@ -1820,6 +1820,7 @@ public class HOGenerator
 		{
 			int.TryParse(GameState.Get("hints_count", 0).ToString(), out LevelController.hintsCount);
 		}
+		crystalsCount = 0;
 		if (GameState.Has("crystals_count"))
 		{
 			int.TryParse(GameState.Get("crystals_count", 0).ToString(), out crystalsCount);
@@ -1859,7 +1860,6 @@ public class HOGenerator
 
 		LevelController.currentScore = 0;
 		pairsFound = 0;
-		crystalsCount = 0;
 		lastPairTime = 455;
 		comboMultiplier = 1;
 

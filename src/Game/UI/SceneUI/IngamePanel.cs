@@ -968,6 +968,11 @@ public class IngamePanel : MouseResponder
 		{
 			float.TryParse( GameState.Get ("level_" + Profiles.current.lastLevel + "_count_of_get_SW", 0).ToString(), out lastResult);
 
+			if (progresNeed >= 0.1f)
+			{
+				res = (int)(countForMaxLevel * 0.35f);
+			}
+
 			if (progresNeed >= 0.6f)
 			{
 				res = (int)(countForMaxLevel * 0.7f);
@@ -1031,7 +1036,7 @@ public class IngamePanel : MouseResponder
 		m_sandWatch.transform.GetChild(0).GetComponent<TextMesh>().text = DecreaseSandWatchCount(1).ToString();
 
 		if (LevelController.sandWatchCount > 0) {
-			
+			LevelController.sandWatchCount--;
 			AddTimeWhenUseSandWatch ();
 			t_time_plus.transform.localPosition = new Vector3 (865f, 60f, -130f);
 			t_time_plus.Show ();
