@@ -7,11 +7,15 @@ namespace Tests
 {
 	public class MiniGameTests
 	{
-		// A player with the hints in the level, its help closed.
-		static Game Level(int level, int hints = 0)
+		// A player with the hints (and the sand watches, if any) in the level, its help closed.
+		static Game Level(int level, int hints = 0, int sandWatches = 0)
 		{
 			Game game = Game.WithPlayer();
 			GameState.Set("hints_count", hints);
+			if (sandWatches > 0)
+			{
+				GameState.Set("sand_watch_count", sandWatches);
+			}
 			game.Do("click m_mapButton");
 			LevelController.StartLevel(level);
 			game.Do("wait 1", "click m_btnOk");
@@ -24,6 +28,15 @@ namespace Tests
 			game.Click(first.backImage.gameObject);
 			game.Click(second.backImage.gameObject);
 			game.Do("wait 0.3");
+		}
+
+		// Turns every pair still on the table.
+		static void TurnAllPairs(Game game)
+		{
+			foreach (IGrouping<string, MemoryGenerator.Cell> pair in MemoryGenerator.gameCells.GroupBy(c => c.pairID).ToList())
+			{
+				Turn(game, pair.First(), pair.Last());
+			}
 		}
 
 		[Fact]
@@ -45,10 +58,7 @@ namespace Tests
 				LevelController.hintsCount = 1;
 				game.Do("click m_hintButton");
 				Assert.Equal(2, Object.FindObjectsOfType<Sprite>().Count(s => s.name == "m_hintCircle(Clone)"));
-				foreach (IGrouping<string, MemoryGenerator.Cell> pair in MemoryGenerator.gameCells.GroupBy(c => c.pairID).ToList())
-				{
-					Turn(game, pair.First(), pair.Last());
-				}
+				TurnAllPairs(game);
 				game.Do("wait 1");
 				Assert.IsType<Script_scene_endlevel>(App.screenStack.Top());
 				Assert.Equal("_MEMORY", Game.Get<Sprite>("illustration").texture.name);
@@ -60,19 +70,13 @@ namespace Tests
 		[Fact]
 		public void ReplayingAMemoryLevelAwardsSandWatchesByTheNewScore()
 		{
-			using (Game game = Game.WithPlayer())
+			using (Game game = Level(4, sandWatches: 3))
 			{
-				GameState.Set("sand_watch_count", 3f);
 				GameState.Set("level_4_score", 14590f);
 				GameState.Set("level_4_count_of_get_SW", 3);
 				Profiles.current.options.gameType = 1;
-				game.Do("click m_mapButton");
-				LevelController.StartLevel(4);
-				game.Do("wait 1", "click m_btnOk", "wait 170");
-				foreach (IGrouping<string, MemoryGenerator.Cell> pair in MemoryGenerator.gameCells.GroupBy(c => c.pairID).ToList())
-				{
-					Turn(game, pair.First(), pair.Last());
-				}
+				game.Do("wait 170");
+				TurnAllPairs(game);
 				game.Do("wait 1");
 				Assert.Equal(1, GameState.Get("level_4_count_of_get_SW"));
 				Assert.Equal(1f, GameState.Get("sand_watch_count"));
