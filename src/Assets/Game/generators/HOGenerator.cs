@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Actions;
 
 public class HOGenerator
@@ -46,7 +45,7 @@ public class HOGenerator
 	private static IEnumerator movingCoroutine;
 
 	//for showing points text
-	private static string showPointsCeaper;
+	private static string pointsCaption;
 
 	static MouseResponder selectedSprite = null;
 	static List<MouseResponder> activeSprites = new List<MouseResponder>();
@@ -155,7 +154,6 @@ public class HOGenerator
 
 		float pairZ = PAIRS_Z_OFFSET - PAIRS_INTERVAL;
 		bool addCrystal = false;
-		Vector3 coords = new Vector3(0, 0, 0);
 
 		foreach (Texture2D tex in pairTexList)
 		{
@@ -936,7 +934,7 @@ public class HOGenerator
 
 		foreach (Texture2D tex in fakeTexList)
 		{
-			Texture2D tmp = CropTexture(tex, new Rect(0, 0, (int)(tex.width / 2), (int)tex.height));
+			Texture2D tmp = CropTexture(tex, new Rect(0, 0, tex.width / 2, tex.height));
 			Sprite sprite = Sprite.Create("fake_" + tex.name, Shader.Find("evnodor/Sprites/Normal"), tmp);
 			sprite.transform.parent = Scene.CurrentScene.transform;
 			sprite.HotSpotToCenter();
@@ -981,8 +979,8 @@ public class HOGenerator
 			
 			for (int i = 0; i < 2; i++)
 			{
-				Rect rectLeft = new Rect(0, 0, (int)(tex.width / 2), tex.height);
-				Rect rectRight = new Rect((int)(tex.width / 2), 0, (int)(tex.width / 2), tex.height);
+				Rect rectLeft = new Rect(0, 0, tex.width / 2, tex.height);
+				Rect rectRight = new Rect(tex.width / 2, 0, tex.width / 2, tex.height);
 				Texture2D tmp = null;
 				
 				if (i == 0)
@@ -1626,28 +1624,28 @@ public class HOGenerator
 						}
 						shakeCoroutineList.Clear();
 					}
-					float xor= p1.x;
-					float ytor = p1.y;
+					float x= p1.x;
+					float y = p1.y;
 
-					if (xor < OFFSET_LEFT)
+					if (x < OFFSET_LEFT)
 					{
-						xor = OFFSET_LEFT;
+						x = OFFSET_LEFT;
 					}
-					else if (xor > App.ScreenWidth - OFFSET_RIGHT)
+					else if (x > App.ScreenWidth - OFFSET_RIGHT)
 					{
-						xor = App.ScreenWidth - OFFSET_RIGHT;
+						x = App.ScreenWidth - OFFSET_RIGHT;
 					}
 
-					if (ytor < OFFSET_BOTTOM)
+					if (y < OFFSET_BOTTOM)
 					{
-						ytor = OFFSET_BOTTOM;
+						y = OFFSET_BOTTOM;
 					}
-					else if (ytor > App.ScreenHeight - OFFSET_TOP)
+					else if (y > App.ScreenHeight - OFFSET_TOP)
 					{
-						ytor = App.ScreenHeight - OFFSET_TOP;
+						y = App.ScreenHeight - OFFSET_TOP;
 					}
 					
-					mr.transform.position = new Vector3(xor, ytor, mr.transform.position.z);
+					mr.transform.position = new Vector3(x, y, mr.transform.position.z);
 				}
 
 			},
@@ -1765,29 +1763,29 @@ public class HOGenerator
 	{
 		while (true)
 		{
-			int ss = UnityEngine.Random.Range(0, pieceList.Count - 1);
-			Sprite sp = null;
-			if (pieceList.Count > 0 && ss < pieceList.Count)
+			int index = UnityEngine.Random.Range(0, pieceList.Count - 1);
+			Sprite piece = null;
+			if (pieceList.Count > 0 && index < pieceList.Count)
 			{
-				sp = pieceList[ss];
+				piece = pieceList[index];
 			}
 			
-			if (sp != null)
+			if (piece != null)
 			{
-				foreach (Sprite sprites in sceneGamingObjects)
+				foreach (Sprite sprite in sceneGamingObjects)
 				{
-					if (sprites != null)
+					if (sprite != null)
 					{
 						imageXb = UnityEngine.Random.Range(OFFSET_LEFT, App.ScreenWidth - OFFSET_RIGHT);
 						imageYb = UnityEngine.Random.Range(OFFSET_BOTTOM, App.ScreenHeight - OFFSET_TOP);
 						
-						if (sprites.name == sp.name)
+						if (sprite.name == piece.name)
 						{
-							if (sprites != sp)
+							if (sprite != piece)
 							{
-								if (Vector3.Distance(new Vector3(imageXb, imageYb, sprites.transform.position.z), sp.spriteEndPos) < 700)
+								if (Vector3.Distance(new Vector3(imageXb, imageYb, sprite.transform.position.z), piece.spriteEndPos) < 700)
 								{
-									while (Vector3.Distance(new Vector3(imageXb, imageYb, sprites.transform.position.z), sp.spriteEndPos) < 700)
+									while (Vector3.Distance(new Vector3(imageXb, imageYb, sprite.transform.position.z), piece.spriteEndPos) < 700)
 									{
 										imageXb = UnityEngine.Random.Range(OFFSET_LEFT, App.ScreenWidth - OFFSET_RIGHT);
 										imageYb = UnityEngine.Random.Range(OFFSET_BOTTOM, App.ScreenHeight - OFFSET_TOP);
@@ -1796,8 +1794,8 @@ public class HOGenerator
 							}
 							
 						}
-						sp.spriteEndPos = new Vector3(imageXb, imageYb, sp.transform.position.z);
-						sp.RunAction(Actions.MoveTo.Create(0.4f, new Vector3(imageXb, imageYb, sp.transform.position.z)));
+						piece.spriteEndPos = new Vector3(imageXb, imageYb, piece.transform.position.z);
+						piece.RunAction(Actions.MoveTo.Create(0.4f, new Vector3(imageXb, imageYb, piece.transform.position.z)));
 					}
 				}
 			} 
@@ -1877,7 +1875,7 @@ public class HOGenerator
 		IngamePanel.instance.m_levelCompleteText.transform.position = new Vector3 (954, 1085, -900);
 
 		scene_pairs = GameObject.Find ("scene_pairs");
-		bExplTex = Resources.Load<Texture2D>("ho_bombs/explosion_[00-39]");
+		bombExplosionTex = Resources.Load<Texture2D>("ho_bombs/explosion_[00-39]");
 
 		List<Vector3> leavesList = new List<Vector3>();
 		leavesList.Add (new Vector3(390, 850, -500));
@@ -1943,7 +1941,7 @@ public class HOGenerator
 		}
 	}
 
-	private static IEnumerator ShowLevelCompletMassage()
+	private static IEnumerator ShowLevelCompleteMessage()
 	{
 		yield return new WaitForSeconds(1.5f);
 		IngamePanel.instance.m_levelCompleteText.transform.localScale = new Vector3(0, 0, 0);
@@ -1966,7 +1964,7 @@ public class HOGenerator
 		}
 	}
 
-	private static IEnumerator WhaitForDown () {
+	private static IEnumerator WaitForDown () {
 
 		Scene.CurrentScene.m_inputBlocker.Show();
 		foreach (Sprite item  in sceneGamingObjects.ToList()) {
@@ -1977,7 +1975,7 @@ public class HOGenerator
 		}
 		IngamePanel.instance.m_levelCompleteText.transform.localScale = new Vector3 (1, 1, 1);
 		IngamePanel.instance.m_levelCompleteText.RunAction(MoveTo.Create(0.5f, new Vector3 (954, 610, -900)));
-		Scene.CurrentScene.StartCoroutine(ShowLevelCompletMassage());
+		Scene.CurrentScene.StartCoroutine(ShowLevelCompleteMessage());
 	}
 
 	//bombsMethods
@@ -2015,23 +2013,23 @@ public class HOGenerator
 
 		if (mr.name == "bomb" & mr.transform.childCount == 0) {
 	
-			Sprite bombExplosioniImage = Sprite.Create ("bombExplosion", Shader.Find ("evnodor/Sprites/Normal"),bExplTex);
+			Sprite bombExplosionImage = Sprite.Create ("bombExplosion", Shader.Find ("evnodor/Sprites/Normal"),bombExplosionTex);
 
-			bombExplosioniImage.transform.parent =scene_pairs.transform;
+			bombExplosionImage.transform.parent =scene_pairs.transform;
 
-			bombExplosioniImage.transform.position = new Vector3 (mr.transform.position.x-317, mr.transform.position.y-286, -800);
+			bombExplosionImage.transform.position = new Vector3 (mr.transform.position.x-317, mr.transform.position.y-286, -800);
 	
 
-			bombExplosioniImage.colsCount = 6;
-			bombExplosioniImage.rowsCount = 7;
-			bombExplosioniImage.framesCount = 42;
-			bombExplosioniImage.FPS = 24f;
-			bombExplosioniImage.scale = new Vector2 (0.35f, 0.35f);
+			bombExplosionImage.colsCount = 6;
+			bombExplosionImage.rowsCount = 7;
+			bombExplosionImage.framesCount = 42;
+			bombExplosionImage.FPS = 24f;
+			bombExplosionImage.scale = new Vector2 (0.35f, 0.35f);
 
 			AudioSystem.PlaySound ("ho/bomb_explode");
 
-			bombExplosioniImage.PlayAnimation (ChangeType.StartToEnd).onFinish += delegate {
-				bombExplosioniImage.Destroy ();
+			bombExplosionImage.PlayAnimation (ChangeType.StartToEnd).onFinish += delegate {
+				bombExplosionImage.Destroy ();
 			};
 
 		}
@@ -2039,26 +2037,26 @@ public class HOGenerator
 		
 	private static IEnumerator BombShakeItems(MouseResponder mr){
 	
-		foreach (Sprite sprites in sceneGamingObjects) {
-			if (sprites != null) {
-				explPos = new Vector3 (mr.transform.position.x, mr.transform.position.y, sprites.transform.position.z);
-				sprites.RunAction (MoveTo.Create (0.3f, explPos));
+		foreach (Sprite item in sceneGamingObjects) {
+			if (item != null) {
+				explPos = new Vector3 (mr.transform.position.x, mr.transform.position.y, item.transform.position.z);
+				item.RunAction (MoveTo.Create (0.3f, explPos));
 			}
 		}
 		yield return new WaitForSeconds (0.3f);
 
 		newListForTools = new List<Sprite> ();
 
-		foreach (Sprite sprites in sceneGamingObjects) {
-			if (sprites != null) {
+		foreach (Sprite item in sceneGamingObjects) {
+			if (item != null) {
 				imageXb = UnityEngine.Random.Range (OFFSET_LEFT, App.ScreenWidth - OFFSET_RIGHT);
 				imageYb = UnityEngine.Random.Range (OFFSET_BOTTOM, App.ScreenHeight - OFFSET_TOP);
 
 				foreach (Sprite sprite in newListForTools) {
-					if (sprites.name == sprite.name) {
-						if (sprites != sprite) {
-							if (Vector3.Distance (new Vector3 (imageXb, imageYb, sprites.transform.position.z), sprite.spriteEndPos) < 300) {
-								while (Vector3.Distance (new Vector3 (imageXb, imageYb, sprites.transform.position.z), sprite.spriteEndPos) < 300) {
+					if (item.name == sprite.name) {
+						if (item != sprite) {
+							if (Vector3.Distance (new Vector3 (imageXb, imageYb, item.transform.position.z), sprite.spriteEndPos) < 300) {
+								while (Vector3.Distance (new Vector3 (imageXb, imageYb, item.transform.position.z), sprite.spriteEndPos) < 300) {
 									imageXb = UnityEngine.Random.Range (OFFSET_LEFT, App.ScreenWidth - OFFSET_RIGHT);
 									imageYb = UnityEngine.Random.Range (OFFSET_BOTTOM, App.ScreenHeight - OFFSET_TOP);
 								}
@@ -2067,32 +2065,32 @@ public class HOGenerator
 					}
 				}
 
-				sprites.spriteEndPos = new Vector3 (imageXb, imageYb, sprites.transform.position.z);
-				sprites.RunAction (MoveTo.Create (0.4f, new Vector3 (imageXb, imageYb, sprites.transform.position.z)));
-				newListForTools.Add (sprites);
+				item.spriteEndPos = new Vector3 (imageXb, imageYb, item.transform.position.z);
+				item.RunAction (MoveTo.Create (0.4f, new Vector3 (imageXb, imageYb, item.transform.position.z)));
+				newListForTools.Add (item);
 			}
 		}
 	}
 	//leavesMethods
-	public static void GenerateLeaves(List<Texture2D> leaves ,int nameLeaft)
+	public static void GenerateLeaves(List<Texture2D> leaves ,int leafNumber)
 	{
 		Texture2D tempTex = leaves[UnityEngine.Random.Range(0, leaves.Count - 1)];
-		Sprite leftImage = Sprite.Create(tempTex.name + nameLeaft, Shader.Find("evnodor/Sprites/Normal"), tempTex);
-		leftImage.transform.parent = Scene.CurrentScene.transform;
-		leftImage.HotSpotToCenter();
-		int coordS = UnityEngine.Random.Range(0, defaultPosForLeaves.Count);
-		leftImage.transform.localPosition = defaultPosForLeaves[coordS]; 
-		if (leftImage.spriteEndPos == new Vector3 (0, 0, 0)) {
-			leftImage.spriteEndPos = defaultPosForLeaves[coordS]; 
+		Sprite leafImage = Sprite.Create(tempTex.name + leafNumber, Shader.Find("evnodor/Sprites/Normal"), tempTex);
+		leafImage.transform.parent = Scene.CurrentScene.transform;
+		leafImage.HotSpotToCenter();
+		int slot = UnityEngine.Random.Range(0, defaultPosForLeaves.Count);
+		leafImage.transform.localPosition = defaultPosForLeaves[slot]; 
+		if (leafImage.spriteEndPos == new Vector3 (0, 0, 0)) {
+			leafImage.spriteEndPos = defaultPosForLeaves[slot]; 
 		}
-		defaultPosForLeaves.RemoveAt (coordS);
-		leftImage.transform.eulerAngles = new Vector3(0, 0, UnityEngine.Random.Range(0, 360));
-		leftImage.hitTestMap = Resources.Load("ho_leaves/"+ tempTex.name + ".png.atc", typeof(TextAsset)) as TextAsset;
-		leftImage.onMouseDown += DragLeaft;
-		leftImage.Show();
+		defaultPosForLeaves.RemoveAt (slot);
+		leafImage.transform.eulerAngles = new Vector3(0, 0, UnityEngine.Random.Range(0, 360));
+		leafImage.hitTestMap = Resources.Load("ho_leaves/"+ tempTex.name + ".png.atc", typeof(TextAsset)) as TextAsset;
+		leafImage.onMouseDown += DragLeaf;
+		leafImage.Show();
 	}
 	
-	public static void DragLeaft(MouseResponder mr)
+	public static void DragLeaf(MouseResponder mr)
 	{
 		
 		float trackStart = levelTimer.timeToFire;
@@ -2106,28 +2104,28 @@ public class HOGenerator
 			if (deltaTime > 0.1f)
 			{
 				
-				float xor= p1.x;
-				float ytor = p1.y;
+				float x= p1.x;
+				float y = p1.y;
 				
-				if (xor < OFFSET_LEFT)
+				if (x < OFFSET_LEFT)
 				{
-					xor = OFFSET_LEFT;
+					x = OFFSET_LEFT;
 				}
-				else if (xor > App.ScreenWidth - OFFSET_RIGHT)
+				else if (x > App.ScreenWidth - OFFSET_RIGHT)
 				{
-					xor = App.ScreenWidth - OFFSET_RIGHT;
-				}
-				
-				if (ytor < OFFSET_BOTTOM)
-				{
-					ytor = OFFSET_BOTTOM;
-				}
-				else if (ytor > App.ScreenHeight - OFFSET_TOP)
-				{
-					ytor = App.ScreenHeight - OFFSET_TOP;
+					x = App.ScreenWidth - OFFSET_RIGHT;
 				}
 				
-				mr.transform.position = new Vector3(xor, ytor, mr.transform.position.z);
+				if (y < OFFSET_BOTTOM)
+				{
+					y = OFFSET_BOTTOM;
+				}
+				else if (y > App.ScreenHeight - OFFSET_TOP)
+				{
+					y = App.ScreenHeight - OFFSET_TOP;
+				}
+				
+				mr.transform.position = new Vector3(x, y, mr.transform.position.z);
 
 			}
 			
@@ -2135,12 +2133,12 @@ public class HOGenerator
 		               delegate(Vector2 p2)
 		               {
 			AudioSystem.PlaySound ("ho/heap_put", false);
-			changeLeaftPos(mr);
+			changeLeafPos(mr);
 			
 		});
 	}
 	
-	private static void changeLeaftPos(MouseResponder mr) {
+	private static void changeLeafPos(MouseResponder mr) {
 		
 		float tempDistance = 2000;
 		Vector3 newPos = new Vector3 ();
@@ -2216,7 +2214,7 @@ public class HOGenerator
 				Scene.CurrentScene.StopCoroutine (movingCoroutine);
 			}
 			FindAllToolsAtScene ();
-			Scene.CurrentScene.StartCoroutine (WhaitForDown());
+			Scene.CurrentScene.StartCoroutine (WaitForDown());
 
 		}
 
@@ -2280,14 +2278,14 @@ public class HOGenerator
 			IngamePanel.instance.textCurrentScore = LevelController.currentScore;
 			IngamePanel.instance.textTotalScore = LevelController.totalScore;
 		}
-		showPointsCeaper = (POINTS_FOR_PAIR + comboBonus).ToString();
+		pointsCaption = (POINTS_FOR_PAIR + comboBonus).ToString();
 		IngamePanel.instance.ProgresBarAction();
 	}
 
 	public static void ShowPointsText()
 	{
 		IngamePanel.instance.m_pointsText.transform.position = new Vector3(1003, 539, -900);
-		IngamePanel.instance.m_pointsText.GetComponent<TextMesh>().text = showPointsCeaper;
+		IngamePanel.instance.m_pointsText.GetComponent<TextMesh>().text = pointsCaption;
 
 		IngamePanel.instance.m_pointsText.RunAction(FadeOut.Create(1));
 		IngamePanel.instance.m_pointsText.RunAction(MoveTo.Create(0.75f, new Vector3(UI.middle.x + 100, 620, -900)));
@@ -2318,7 +2316,6 @@ public class HOGenerator
 	}
 	private static bool CheckDistance(Vector3 vec1, List<Vector3> coordsList)
 	{
-		int counter = 0;
 		foreach (Vector3 vect in coordsList)
 		{
 			float dist = Vector3.Distance(vec1, vect);
@@ -2337,7 +2334,7 @@ public class HOGenerator
 	public static int imageXb;
 	public static int imageYb;
 
-	private static Texture2D bExplTex;
+	private static Texture2D bombExplosionTex;
 	private static List<Vector3> defaultPosForLeaves;
 	private static Vector3 explPos;
 }
