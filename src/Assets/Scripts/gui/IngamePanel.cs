@@ -105,7 +105,7 @@ public class IngamePanel : MouseResponder
 	private const float c_tipShownTime = 12f;
 	public const string s_hintCooldownState = "hint_cooldown";
 	private static float needScore;
-	private float s_HintCooldownTime = Profiles.current == null ? 0 : Profiles.current.options.hintTime;
+	private float m_hintCooldownTime = Profiles.current == null ? 0 : Profiles.current.options.hintTime;
 	private bool scrollLeftCheck = true;
 
 	private void Awake()
@@ -251,57 +251,57 @@ public class IngamePanel : MouseResponder
 
 			if (currentScene != null)
 			{
-				var list1 = new List<GameObject>();
-				var list2 = new List<GameObject>();
+				var pieces = new List<GameObject>();
+				var hintedPieces = new List<GameObject>();
 
 				// looking for pairs
 				foreach (GameObject obj in GameObject.FindGameObjectsWithTag("pair"))
 				{
-					list1.Add(obj);
+					pieces.Add(obj);
 				}
 				// looking for 3x
 				foreach (GameObject obj in GameObject.FindGameObjectsWithTag("tripple"))
 				{
-					list1.Add(obj);
+					pieces.Add(obj);
 				}
 
 				// looking for halfs
 				foreach (GameObject obj in GameObject.FindGameObjectsWithTag("part_0"))
 				{
-					list1.Add(obj);
+					pieces.Add(obj);
 				}
 				foreach (GameObject obj in GameObject.FindGameObjectsWithTag("part_1"))
 				{
-					list1.Add(obj);
+					pieces.Add(obj);
 				}
 
-				int zOffsetStep = 5;
+				int zOffsetStep = HOGenerator.PAIRS_INTERVAL;
 				if (LevelController.levelMode != LevelController.LevelMode.Heap && LevelController.levelMode != LevelController.LevelMode.BigSmall && LevelController.levelMode != LevelController.LevelMode.Memory)
 				{
-					for (var zOffset = HOGenerator.pairsTotal * zOffsetStep + 300; zOffset >= zOffsetStep + 300; zOffset -= zOffsetStep)
+					for (var zOffset = HOGenerator.pairsTotal * zOffsetStep - HOGenerator.PAIRS_Z_OFFSET; zOffset >= zOffsetStep - HOGenerator.PAIRS_Z_OFFSET; zOffset -= zOffsetStep)
 					{
 						var sameLayerFound = false;
-						foreach (GameObject obj in list1)
+						foreach (GameObject obj in pieces)
 						{
 							if (-obj.transform.position.z == zOffset)
 							{
-								list2.Add(obj);
+								hintedPieces.Add(obj);
 								sameLayerFound = true;
 							}
 						}
-						if (sameLayerFound && list2.Count > 1)
+						if (sameLayerFound && hintedPieces.Count > 1)
 						{
 							break;
 						}
 						else
 						{
-							list2.Clear();
+							hintedPieces.Clear();
 						}
 					}
 				}
 				else if (LevelController.levelMode == LevelController.LevelMode.Heap)
 				{
-					for (var i = HOGenerator.pairsTotal * 2 * zOffsetStep + 300; i >= zOffsetStep + 300; i -= zOffsetStep)
+					for (var i = HOGenerator.pairsTotal * 2 * zOffsetStep - HOGenerator.PAIRS_Z_OFFSET; i >= zOffsetStep - HOGenerator.PAIRS_Z_OFFSET; i -= zOffsetStep)
 					{
 						Debug.Log("i = " + i);
 						var sameLayerFound = false;
@@ -309,15 +309,15 @@ public class IngamePanel : MouseResponder
 						while (restartSearch)
 						{
 							restartSearch = false;
-							foreach (GameObject obj in list1)
+							foreach (GameObject obj in pieces)
 							{
 								if (!sameLayerFound)
 								{
 									if (-obj.transform.position.z == i)
 									{
 										Debug.Log("obj z" + obj.transform.position.z);
-										list2.Add(obj);
-										list1.Remove(obj);
+										hintedPieces.Add(obj);
+										pieces.Remove(obj);
 										sameLayerFound = true;
 										restartSearch = true;
 										break;
@@ -325,10 +325,10 @@ public class IngamePanel : MouseResponder
 								}
 								else
 								{
-									if (obj.name == list2[0].name)
+									if (obj.name == hintedPieces[0].name)
 									{
 										Debug.Log("adding obj " + obj.name);
-										list2.Add(obj);
+										hintedPieces.Add(obj);
 									}
 								}
 							}
@@ -341,16 +341,16 @@ public class IngamePanel : MouseResponder
 				}
 				else if (LevelController.levelMode == LevelController.LevelMode.BigSmall)
 				{
-					for (var i = HOGenerator.pairsTotal * zOffsetStep + 300; i >= zOffsetStep + 300; i -= zOffsetStep)
+					for (var i = HOGenerator.pairsTotal * zOffsetStep - HOGenerator.PAIRS_Z_OFFSET; i >= zOffsetStep - HOGenerator.PAIRS_Z_OFFSET; i -= zOffsetStep)
 					{
 						Debug.Log("i = " + i);
 						var sameLayerFound = false;
-						foreach (GameObject obj in list1)
+						foreach (GameObject obj in pieces)
 						{
 							if (-obj.transform.position.z == i)
 							{
 								Debug.Log("obj z" + obj.transform.position.z);
-								list2.Add(obj);
+								hintedPieces.Add(obj);
 								sameLayerFound = true;
 							}
 						}
@@ -359,13 +359,13 @@ public class IngamePanel : MouseResponder
 							break;
 						}
 					}
-					if (list2.Count == 1)
+					if (hintedPieces.Count == 1)
 					{
-						foreach (GameObject obj in list1)
+						foreach (GameObject obj in pieces)
 						{
-							if (obj.name == list2[0].name && obj.GetComponent<Sprite>().scale != list2[0].GetComponent<Sprite>().scale)
+							if (obj.name == hintedPieces[0].name && obj.GetComponent<Sprite>().scale != hintedPieces[0].GetComponent<Sprite>().scale)
 							{
-								list2.Add(obj);
+								hintedPieces.Add(obj);
 								break;
 							}
 						}
@@ -374,7 +374,7 @@ public class IngamePanel : MouseResponder
 				else if (LevelController.levelMode == LevelController.LevelMode.Memory)
 				{
 					Debug.Log("hint for memories");
-					list2.Clear();
+					hintedPieces.Clear();
 
 					for (var layerIndex = 2; layerIndex >=0; --layerIndex)
 					{
@@ -386,7 +386,7 @@ public class IngamePanel : MouseResponder
 							{
 								if( cell.layer == layerIndex && !cell.isOpened )
 								{
-									list2.Add(cell.backImage.gameObject);
+									hintedPieces.Add(cell.backImage.gameObject);
 									sameLayerPairID = cell.pairID;
 									sameLayerHidden = true;
 								}
@@ -395,31 +395,31 @@ public class IngamePanel : MouseResponder
 							{
 								if (cell.layer == layerIndex && cell.pairID == sameLayerPairID)
 								{
-									list2.Add(cell.backImage.gameObject);
+									hintedPieces.Add(cell.backImage.gameObject);
 								}
 							}
-							if (list2.Count > 1)
+							if (hintedPieces.Count > 1)
 							{
 								break;
 							}
 						}
-						if (list2.Count > 1)
+						if (hintedPieces.Count > 1)
 						{
 							break;
 						}
 					}
 				}
 
-				foreach (GameObject obj in list2)
+				foreach (GameObject obj in hintedPieces)
 				{
 					if (LevelController.levelMode == LevelController.LevelMode.Heap ||HOGenerator.isStaying)
 					{
 						Scene.CurrentScene.StopAllCoroutines();
 						hintCountMinus--;
 
-						if (list2.Count() == 2)
+						if (hintedPieces.Count() == 2)
 						{
-							if (obj == list2.First())
+							if (obj == hintedPieces.First())
 							{
 								obj.GetComponent<Sprite>().RunAction(Actions.LocalMoveTo.Create(0.3f, new Vector3(380, 570, -1500 + hintCountMinus)));
 							}
@@ -428,17 +428,17 @@ public class IngamePanel : MouseResponder
 								obj.GetComponent<Sprite>().RunAction(Actions.LocalMoveTo.Create(0.3f, new Vector3(1520, 570, -1500 + hintCountMinus)));
 							}
 						}
-						else if (list2.Count() == 3)
+						else if (hintedPieces.Count() == 3)
 						{
-							if (obj == list2[0])
+							if (obj == hintedPieces[0])
 							{
 								obj.GetComponent<Sprite>().RunAction(Actions.LocalMoveTo.Create(0.3f, new Vector3(380, 570, -1500 + hintCountMinus)));
 							}
-							else if (obj == list2[1])
+							else if (obj == hintedPieces[1])
 							{
 								obj.GetComponent<Sprite>().RunAction(Actions.LocalMoveTo.Create(0.3f, new Vector3(1520, 570, -1500 + hintCountMinus)));
 							}
-							else if (obj == list2[2])
+							else if (obj == hintedPieces[2])
 							{
 								obj.GetComponent<Sprite>().RunAction(Actions.LocalMoveTo.Create(0.3f, new Vector3(1000, 875, -1500 + hintCountMinus)));
 							}
@@ -561,8 +561,8 @@ public class IngamePanel : MouseResponder
 
 	public float hintCooldownTime
 	{
-		set { s_HintCooldownTime = value; }
-		get { return s_HintCooldownTime; }
+		set { m_hintCooldownTime = value; }
+		get { return m_hintCooldownTime; }
 	}
 	
 	public void HideHint()
@@ -678,10 +678,10 @@ public class IngamePanel : MouseResponder
 	{
 		Gizmos.color = Color.blue;	
 		
-		Gizmos.DrawLine(Vector2.zero, new Vector3((float)App.ScreenWidth, 0.0f));
-		Gizmos.DrawLine(new Vector3((float)App.ScreenWidth, 0.0f), new Vector3((float)App.ScreenWidth, (float)App.ScreenHeight));
-		Gizmos.DrawLine(new Vector3((float)App.ScreenWidth, (float)App.ScreenHeight), new Vector3(0.0f, (float)App.ScreenHeight));
-		Gizmos.DrawLine(new Vector3(0.0f, (float)App.ScreenHeight), Vector2.zero);
+		Gizmos.DrawLine(Vector2.zero, new Vector3(App.ScreenWidth, 0.0f));
+		Gizmos.DrawLine(new Vector3(App.ScreenWidth, 0.0f), new Vector3(App.ScreenWidth, App.ScreenHeight));
+		Gizmos.DrawLine(new Vector3(App.ScreenWidth, App.ScreenHeight), new Vector3(0.0f, App.ScreenHeight));
+		Gizmos.DrawLine(new Vector3(0.0f, App.ScreenHeight), Vector2.zero);
 	}
 
 	private void OnApplicationFocus(bool focus)
@@ -700,8 +700,8 @@ public class IngamePanel : MouseResponder
 	{
 		base.OnFreeze();
 		
-		var behaivours = GetComponentsInChildren<MonoBehaviourEx>();
-		foreach (var b in behaivours)
+		var behaviours = GetComponentsInChildren<MonoBehaviourEx>();
+		foreach (var b in behaviours)
 		{
 			b.Freeze();
 		}
@@ -711,8 +711,8 @@ public class IngamePanel : MouseResponder
 	{
 		base.OnUnFreeze();
 		
-		var behaivours = GetComponentsInChildren<MonoBehaviourEx>();
-		foreach (var b in behaivours)
+		var behaviours = GetComponentsInChildren<MonoBehaviourEx>();
+		foreach (var b in behaviours)
 		{
 			b.UnFreeze();
 		}
@@ -908,9 +908,7 @@ public class IngamePanel : MouseResponder
 
 	public int GetSandWatchCount ()
 	{
-		int SandWatchCount = int.Parse (m_sandWatch.transform.GetChild (0).GetComponent<TextMesh> ().text);
-
-		return SandWatchCount;
+		return int.Parse (m_sandWatch.transform.GetChild (0).GetComponent<TextMesh> ().text);
 	}
 
 	public void SetSWCountInWinLevel()
@@ -927,10 +925,10 @@ public class IngamePanel : MouseResponder
 
 	public void GetCorrectCountOfSW()
 	{
-		float countForMaxLevel = (float)LevelController.GetCountOfSandWatchXML (int.Parse(Profiles.current.lastLevel));
-		float needScoreForLevel = (float)LevelController.GetThreeStarsScore(int.Parse(Profiles.current.lastLevel));
+		float countForMaxLevel = LevelController.GetCountOfSandWatchXML (int.Parse(Profiles.current.lastLevel));
+		float needScoreForLevel = LevelController.GetThreeStarsScore(int.Parse(Profiles.current.lastLevel));
 
-		float SandWatchIs = 0;
+		float savedSandWatches = 0;
 		int res = 0;
 		float lastResult = 0;
 		float currentScore = 0;
@@ -939,7 +937,7 @@ public class IngamePanel : MouseResponder
 		float progresNeed = currentScore / needScoreForLevel;
 
 		SetSWCountInWinLevel();
-		float.TryParse( GameState.Get ("sand_watch_count", 0).ToString(), out SandWatchIs);
+		float.TryParse( GameState.Get ("sand_watch_count", 0).ToString(), out savedSandWatches);
 
 
 
@@ -961,7 +959,7 @@ public class IngamePanel : MouseResponder
 				res = (int)countForMaxLevel;
 			}
 
-			GameState.Set ("sand_watch_count", SandWatchIs + res);
+			GameState.Set ("sand_watch_count", savedSandWatches + res);
 			GameState.Set("level_" + Profiles.current.lastLevel + "_count_of_get_SW", res);
 		}
 		else
@@ -983,7 +981,7 @@ public class IngamePanel : MouseResponder
 				res = (int)countForMaxLevel;
 			}
 
-			GameState.Set ("sand_watch_count", SandWatchIs + res - lastResult);
+			GameState.Set ("sand_watch_count", savedSandWatches + res - lastResult);
 			GameState.Set("level_" + Profiles.current.lastLevel + "_count_of_get_SW", res);
 		}
 	}
@@ -999,12 +997,12 @@ public class IngamePanel : MouseResponder
 		}
 	}
 
-	private int DecreaseSandWatchCount(int descreaseArticle)
+	private int DecreaseSandWatchCount(int amount)
 	{
 
 		if(GetSandWatchCount() > 0)
 		{
-			return GetSandWatchCount() - descreaseArticle;
+			return GetSandWatchCount() - amount;
 		}
 		else
 		{
@@ -1012,9 +1010,9 @@ public class IngamePanel : MouseResponder
 		}
 	}
 
-	private int IncreaseSandWatchCount(int increaseArticle)
+	private int IncreaseSandWatchCount(int amount)
 	{
-		return GetSandWatchCount() + increaseArticle;
+		return GetSandWatchCount() + amount;
 	}
 
 	void AddTimeWhenUseSandWatch()
@@ -1030,8 +1028,6 @@ public class IngamePanel : MouseResponder
 
 	public void SandWatchFunc(MouseResponder btn)
 	{
-		Timer sandWatchTimer = new Timer ();
-
 		LevelController.sandWatchCount = GetSandWatchCount();
 		m_sandWatch.transform.GetChild(0).GetComponent<TextMesh>().text = DecreaseSandWatchCount(1).ToString();
 
@@ -1053,27 +1049,27 @@ public class IngamePanel : MouseResponder
 		needScore = LevelController.GetThreeStarsScore(int.Parse(Profiles.current.lastLevel));
 		Debug.Log("needscore = " + needScore);
 
-		float reaultStars = LevelController.currentScore / needScore;
+		float starsProgress = LevelController.currentScore / needScore;
 		LevelController.needPointsForThreeStar = needScore;
 
-		if (reaultStars < 1)
+		if (starsProgress < 1)
 		{
-			progresLine.frame = (int)((progresLine.framesCount - 1) * (reaultStars));
+			progresLine.frame = (int)((progresLine.framesCount - 1) * (starsProgress));
 		} 
 		else
 		{
 			progresLine.frame = progresLine.framesCount - 1;
 		}
 
-		if (!s_starOne.visible && reaultStars >= LevelController.needProgresForOneStar)
+		if (!s_starOne.visible && starsProgress >= LevelController.needProgresForOneStar)
 		{
 			s_starOne.visible = true;
 		}
-		if (!s_starTwo.visible && reaultStars >= LevelController.needProgresForTwoStar)
+		if (!s_starTwo.visible && starsProgress >= LevelController.needProgresForTwoStar)
 		{
 			s_starTwo.visible = true;
 		}
-		if (!s_starThree.visible && reaultStars >= LevelController.needProgresForThreeStar)
+		if (!s_starThree.visible && starsProgress >= LevelController.needProgresForThreeStar)
 		{
 			s_starThree.visible = true;
 		}
