@@ -2,14 +2,9 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using Type = System.Type;
 using Random = UnityEngine.Random;
 
-using Hashtable = System.Collections.Hashtable;
-using suffix_action = System.Action<string>;
-using type_action = System.Action<System.Type>;
 using MouseHandler = System.Action<MouseResponder>;
-using TimerHandler = System.Action<Timer>;
 
 public class MemoryGenerator
 {
@@ -95,11 +90,11 @@ public class MemoryGenerator
 
 		highestLayer = 0;
 
-		foreach (int Alayer in layers)
+		foreach (int layer in layers)
 		{
-			if (Alayer > highestLayer)
+			if (layer > highestLayer)
 			{
-				highestLayer = Alayer;
+				highestLayer = layer;
 			}
 		}
 
@@ -176,8 +171,8 @@ public class MemoryGenerator
 
 					newCell.backImage = Sprite.Create("back_" + layer + "_" + i + "_" + j, Shader.Find("evnodor/Sprites/Normal"), Resources.Load("memory_cards/card_back") as Texture2D);
 
-					int rndTexei = Random.Range(0, texturesForLayer.Count - 1);
-					PairTexture tx = texturesForLayer[rndTexei];
+					int numTexture = Random.Range(0, texturesForLayer.Count - 1);
+					PairTexture tx = texturesForLayer[numTexture];
 
 					newCell.frontImage = Sprite.Create("front_" + layer + "_" + i + "_" + j, Shader.Find("evnodor/Sprites/Normal"), tx.texture);
 					newCell.pairID = tx.texture.name;
@@ -547,7 +542,7 @@ public class MemoryGenerator
 		{
 			levelTimer = Scene.CurrentScene.gameObject.AddComponent<Timer>();
 		}
-		levelTimer.Init((float)LevelController.memoryAttributes.baseTime, LoseLevel, false);
+		levelTimer.Init(LevelController.memoryAttributes.baseTime, LoseLevel, false);
 		
 		lastPairTime = levelTimer.timeToFire;
 		
