@@ -85,7 +85,7 @@ public class script_scene_map : Screen {
 		IngamePanel.instance.s_starThree.transform.localPosition = new Vector3(IngamePanel.instance.s_starThree.transform.localPosition.x, IngamePanel.instance.s_starThree.transform.localPosition.y, -30);
 	}
 	
-	public void AddMassageToButtons (int levelNum) {
+	public void AddMessageToButtons (int levelNum) {
 		for (int i = 0; i < zones.transform.GetChild(0).childCount; i++) {
 			Sprite tmpSprite = zones.transform.GetChild(0).transform.GetChild(i).GetComponent<Sprite>();
 			tmpSprite.frame = 2;
@@ -133,7 +133,7 @@ public class script_scene_map : Screen {
 				_currentZoneNum = 1;
 				CreateZone(1);
 				ShowStarsOverButton();
-				AddMassageToButtons(_currentLevelNum);
+				AddMessageToButtons(_currentLevelNum);
 				break;
 			}
 			case 10:
@@ -148,7 +148,7 @@ public class script_scene_map : Screen {
 				_currentZoneNum = 2;
 				CreateZone(2);
 				ShowStarsOverButton();
-				AddMassageToButtons(_currentLevelNum);
+				AddMessageToButtons(_currentLevelNum);
 				break;
 			}
 			case 19:
@@ -159,7 +159,7 @@ public class script_scene_map : Screen {
 				_currentZoneNum = 3;
 				CreateZone(3);
 				ShowStarsOverButton();
-				AddMassageToButtons(_currentLevelNum);
+				AddMessageToButtons(_currentLevelNum);
 				break;
 			}
 			case 24:
@@ -174,7 +174,7 @@ public class script_scene_map : Screen {
 				_currentZoneNum = 4;
 				CreateZone(4);
 				ShowStarsOverButton();
-				AddMassageToButtons(_currentLevelNum);
+				AddMessageToButtons(_currentLevelNum);
 				break;
 			}
 			case 33:
@@ -188,7 +188,7 @@ public class script_scene_map : Screen {
 				_currentZoneNum = 5;
 				CreateZone(5);
 				ShowStarsOverButton();
-				AddMassageToButtons(_currentLevelNum);
+				AddMessageToButtons(_currentLevelNum);
 				break;
 			}
 			case 41:
@@ -199,7 +199,7 @@ public class script_scene_map : Screen {
 				_currentZoneNum = 6;
 				CreateZone(6);
 				ShowStarsOverButton();
-				AddMassageToButtons(_currentLevelNum);
+				AddMessageToButtons(_currentLevelNum);
 				break;
 			}
 			case 46:
@@ -212,7 +212,7 @@ public class script_scene_map : Screen {
 				_currentZoneNum = 7;
 				CreateZone(7);
 				ShowStarsOverButton();
-				AddMassageToButtons(_currentLevelNum);
+				AddMessageToButtons(_currentLevelNum);
 				break;
 			}
 			case 53:
@@ -224,7 +224,7 @@ public class script_scene_map : Screen {
 				_currentZoneNum = 8;
 				CreateZone(8);
 				ShowStarsOverButton();
-				AddMassageToButtons(_currentLevelNum);
+				AddMessageToButtons(_currentLevelNum);
 				break;
 			}
 			case 59:
@@ -236,7 +236,7 @@ public class script_scene_map : Screen {
 				_currentZoneNum = 9;
 				CreateZone(9);
 				ShowStarsOverButton();
-				AddMassageToButtons(_currentLevelNum);
+				AddMessageToButtons(_currentLevelNum);
 				break;
 			}
 			case 65:
@@ -248,7 +248,7 @@ public class script_scene_map : Screen {
 				_currentZoneNum = 10;
 				CreateZone(10);
 				ShowStarsOverButton();
-				AddMassageToButtons(_currentLevelNum);
+				AddMessageToButtons(_currentLevelNum);
 				break;
 			}
 			case 71:
@@ -261,7 +261,7 @@ public class script_scene_map : Screen {
 				_currentZoneNum = 11;
 				CreateZone(11);
 				ShowStarsOverButton();
-				AddMassageToButtons(_currentLevelNum);
+				AddMessageToButtons(_currentLevelNum);
 				break;
 			}
 			case 78:
@@ -275,7 +275,7 @@ public class script_scene_map : Screen {
 				_currentZoneNum = 12;
 				CreateZone(12);
 				ShowStarsOverButton();
-				AddMassageToButtons(_currentLevelNum);
+				AddMessageToButtons(_currentLevelNum);
 				break;
 			}
 			case 86:
@@ -287,14 +287,14 @@ public class script_scene_map : Screen {
 				_currentZoneNum = 13;
 				CreateZone(13);
 				ShowStarsOverButton();
-				AddMassageToButtons(_currentLevelNum);
+				AddMessageToButtons(_currentLevelNum);
 				break;
 			}
 			default: {
 				_currentZoneNum = 13;
 				CreateZone(13);
 				ShowStarsOverButton();
-				AddMassageToButtons(_currentLevelNum);
+				AddMessageToButtons(_currentLevelNum);
 				break;
 			}
 			}
@@ -328,8 +328,8 @@ public class script_scene_map : Screen {
 		Transform currentZone = null;
 		Transform currentLevelBtn = null;
 		int currentLevelNum = 0;
-		float LevelScore = 0;
-		float ZoneOneStarsFind = 0;
+		float levelScore = 0;
+		float threeStarsScore = 0;
 
 		for (int i = 0; i < zones.transform.childCount; i++) {
 			currentZone = zones.transform.GetChild(i);
@@ -339,25 +339,25 @@ public class script_scene_map : Screen {
 				currentLevelNum = int.Parse(currentLevelBtn.name);
 				
 				if (GameState.Has("level_" + currentLevelNum + "_score")) {
-					float.TryParse(GameState.Get("level_" + currentLevelNum + "_score", 0).ToString(), out LevelScore);
+					float.TryParse(GameState.Get("level_" + currentLevelNum + "_score", 0).ToString(), out levelScore);
 					
-					ZoneOneStarsFind = LevelController.GetThreeStarsScore(currentLevelNum);
+					threeStarsScore = LevelController.GetThreeStarsScore(currentLevelNum);
 					
-					float currentScore = LevelScore / ZoneOneStarsFind;
+					float progress = levelScore / threeStarsScore;
 					
-					if (currentScore >= LevelController.needProgresForOneStar) {
+					if (progress >= LevelController.needProgresForOneStar) {
 						GameObject tmpStar = Instantiate(star) as GameObject;
 						tmpStar.transform.parent = currentLevelBtn;
 						tmpStar.name = "StarOne";
 						tmpStar.transform.localPosition = posStarOne;
 					} 
-					if (currentScore >= LevelController.needProgresForTwoStar) {
+					if (progress >= LevelController.needProgresForTwoStar) {
 						GameObject tmpStar = Instantiate(star) as GameObject;
 						tmpStar.transform.parent = currentLevelBtn;
 						tmpStar.name = "StarTwo";
 						tmpStar.transform.localPosition = posStarTwo;
 					}
-					if (currentScore >= LevelController.needProgresForThreeStar) {
+					if (progress >= LevelController.needProgresForThreeStar) {
 						GameObject tmpStar = Instantiate(star) as GameObject;
 						tmpStar.transform.parent = currentLevelBtn;
 						tmpStar.name = "StarThree";
@@ -395,7 +395,7 @@ public class script_scene_map : Screen {
 			GetMaxCompleteLevel();
 			
 			App.screenStack.Top().AddTimer(0.1f, (t) => { 
-				AddMassageToButtons(_currentLevelNum);
+				AddMessageToButtons(_currentLevelNum);
 				UnblockNextZone();
 			});
 			
@@ -410,7 +410,7 @@ public class script_scene_map : Screen {
 			ShowStarsOverButton();
 			GetMaxCompleteLevel();
 			App.screenStack.Top().AddTimer(0.1f, (t) => { 
-				AddMassageToButtons(_currentLevelNum);
+				AddMessageToButtons(_currentLevelNum);
 				UnblockNextZone();
 			});
 		}
@@ -465,22 +465,21 @@ public class script_scene_map : Screen {
 		
 		float levelsInZone = 0;
 		float levelsCompleted = 0;
-		float maximumProcent = 0;
-		bool uCan = true;
+		bool lastLevelHasStars = true;
 		
 		levelsInZone = zones.transform.GetChild(0).childCount * 3;
 		
 		for (int i = 0; i < zones.transform.GetChild(0).childCount; i++) {
 			if (zones.transform.GetChild(0).transform.GetChild(i).transform.childCount != 0) {
 				levelsCompleted += zones.transform.GetChild(0).transform.GetChild(i).transform.childCount;
-				uCan = true;
+				lastLevelHasStars = true;
 			} else {
-				uCan = false;
+				lastLevelHasStars = false;
 			}	
 		}
 		zoneProgresNum.GetComponent<TextMesh>().text = levelsCompleted + "/" + (int)(levelsInZone * 0.75f);
 		
-		if (levelsCompleted >= (int)(levelsInZone * 0.75f) && uCan) {
+		if (levelsCompleted >= (int)(levelsInZone * 0.75f) && lastLevelHasStars) {
 			s_btnDoor.GetComponent<Sprite>().frame = 2;
 			s_btnDoor.onMouseClick = (a) => {DoorAction();};
 			GameState.Set("zone_" + _currentZoneNum + "_complete");

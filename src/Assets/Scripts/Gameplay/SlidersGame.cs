@@ -29,14 +29,14 @@ public class SlidersGame
 		{
 			Rect rect = new Rect (sliderWidth * i, 0, sliderWidth, texture.height);
 
-			int Index = UnityEngine.Random.Range (0, indices.Count);
+			int randomIndex = UnityEngine.Random.Range (0, indices.Count);
 			Slider slider = new Slider ();
 
 			slider.texture = HOGenerator.CropTexture (texture, rect);
 			slider.position = i;
-			slider.index = indices [Index];
+			slider.index = indices [randomIndex];
 			slidersList.Add (slider);
-			indices.RemoveAt (Index);
+			indices.RemoveAt (randomIndex);
 
 		}
 
@@ -224,7 +224,7 @@ public class SlidersGame
 		slidersToShift.Add (movedSlider);
 
 		int lowIndex = movedSlider.index;
-		int hightIndex = movedSlider.index;
+		int highIndex = movedSlider.index;
 		bool useChain = false;
 
 		Slider slider_tmp = null;
@@ -257,8 +257,8 @@ public class SlidersGame
 		{
 			slider_tmp = movedSlider.child;
 			slidersToShift.Add (slider_tmp);
-			hightIndex = slider_tmp.index;
-			Debug.Log("hinghIndex = " + hightIndex);
+			highIndex = slider_tmp.index;
+			Debug.Log("hinghIndex = " + highIndex);
 
 			useChain = true;
 			
@@ -268,8 +268,8 @@ public class SlidersGame
 				{
 					slider_tmp = slider_tmp.child;
 					slidersToShift.Add(slider_tmp);
-					hightIndex = slider_tmp.index;
-					Debug.Log("hinghIndex = " + hightIndex);
+					highIndex = slider_tmp.index;
+					Debug.Log("hinghIndex = " + highIndex);
 				}
 				else
 				{
@@ -286,8 +286,8 @@ public class SlidersGame
 
 		if(direction)
 		{
-			Debug.Log("from " + (hightIndex + 1) + " to " + nearestSlider.index);
-			for(int i = hightIndex + 1; i <= nearestSlider.index;i++)
+			Debug.Log("from " + (highIndex + 1) + " to " + nearestSlider.index);
+			for(int i = highIndex + 1; i <= nearestSlider.index;i++)
 			{
 				Slider tmpSlider = GetSliderAt(i);
 
@@ -427,8 +427,8 @@ public class SlidersGame
 		float minDist = 5000f;
 		Slider nearestSlider = null;
 		
-		Slider slider_tmp = _slider;
-		Slider slider_tmp2 = _slider;
+		Slider lowestInChain = _slider;
+		Slider highestInChain = _slider;
 		List<Slider> sliderChain = new List<Slider> ();
 		sliderChain.Add(_slider);
 
@@ -436,7 +436,7 @@ public class SlidersGame
 		{
 			Slider tmp = _slider.parent;
 			sliderChain.Add(tmp);
-			slider_tmp = tmp;
+			lowestInChain = tmp;
 			bool useChain = true;
 			
 			while(useChain)
@@ -444,7 +444,7 @@ public class SlidersGame
 				if(tmp.parent != null)
 				{
 					tmp = tmp.parent;
-					slider_tmp = tmp;
+					lowestInChain = tmp;
 					sliderChain.Add(tmp);
 					
 				}
@@ -459,7 +459,7 @@ public class SlidersGame
 		{
 			Slider tmp2 = _slider.child;
 			sliderChain.Add(tmp2);
-			slider_tmp2 = tmp2;
+			highestInChain = tmp2;
 			bool useChain = true;
 			
 			while(useChain)
@@ -467,7 +467,7 @@ public class SlidersGame
 				if(tmp2.child != null)
 				{
 					tmp2 = tmp2.child;
-					slider_tmp2 = tmp2;
+					highestInChain = tmp2;
 					sliderChain.Add(tmp2);
 				}
 				else
@@ -479,9 +479,9 @@ public class SlidersGame
 
 
 		if(direction)
-			_slider = slider_tmp2;
+			_slider = highestInChain;
 		else
-			_slider = slider_tmp;
+			_slider = lowestInChain;
 
 		foreach (Slider slider in slidersList) 
 		{

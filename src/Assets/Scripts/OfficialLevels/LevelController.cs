@@ -426,11 +426,11 @@ public class LevelController
 		if (GameState.Has("level_" + Profiles.current.lastLevel + "_score"))
 		{
 			Debug.Log(Profiles.current.lastLevel);
-			int tmpScore = 0;
-			int.TryParse(GameState.Get("level_" + Profiles.current.lastLevel + "_score").ToString(), out tmpScore);
-			Debug.Log("tmpScore= "+tmpScore);
+			int savedScore = 0;
+			int.TryParse(GameState.Get("level_" + Profiles.current.lastLevel + "_score").ToString(), out savedScore);
+			Debug.Log("savedScore= "+savedScore);
 			Debug.Log("currentScore= "+currentScore);
-			if (tmpScore < currentScore)
+			if (savedScore < currentScore)
 			{
 				GameState.Set("level_" + Profiles.current.lastLevel + "_score", (float)currentScore);
 			}
@@ -472,12 +472,12 @@ public class LevelController
 
             if (_levelNumber != levelNumber)
                 continue;
-            int _tmp = 0;
+            int _score = 0;
             if (_xmlLevel.Attributes.GetNamedItem("score") != null)
             {
-                int.TryParse(_xmlLevel.Attributes.GetNamedItem("score").Value, out _tmp);
+                int.TryParse(_xmlLevel.Attributes.GetNamedItem("score").Value, out _score);
             }
-            return _tmp;
+            return _score;
         }
         return -777;
     }
@@ -513,12 +513,12 @@ public class LevelController
 
             if (_levelNumber != levelNumber)
                 continue;
-            int _tmp = 0;
+            int _count = 0;
             if (_xmlLevel.Attributes.GetNamedItem("SWcount") != null)
             {
-                int.TryParse(_xmlLevel.Attributes.GetNamedItem("SWcount").Value, out _tmp);
+                int.TryParse(_xmlLevel.Attributes.GetNamedItem("SWcount").Value, out _count);
             }
-            return _tmp;
+            return _count;
         }
         return -776;
     }
