@@ -21,12 +21,12 @@ public class MainMenuScreen : Screen
     {
         base.Awake();
 
-        m_playButton.onMouseClick += new Action<MouseResponder>(OnPlayButton);
-        m_exitButton.onMouseClick += new Action<MouseResponder>(OnExitButton);
-        m_optionsButton.onMouseClick += new Action<MouseResponder>(OnOptionsButton);
-		m_btnProfile.onMouseClick += new Action<MouseResponder>(OnProfileButton);
-        m_btnProfile2.onMouseClick += new Action<MouseResponder>(OnProfileButton);
-        m_creditsButton.onMouseClick += new Action<MouseResponder>(OnCreditsButton);
+        m_playButton.onMouseClick += OnPlayButton;
+        m_exitButton.onMouseClick += OnExitButton;
+        m_optionsButton.onMouseClick += OnOptionsButton;
+		m_btnProfile.onMouseClick += OnProfileButton;
+        m_btnProfile2.onMouseClick += OnProfileButton;
+        m_creditsButton.onMouseClick += OnCreditsButton;
         m_mapButton.onMouseClick += OpenMap;
 
         if (Profiles.current != null)
@@ -159,7 +159,7 @@ public class MainMenuScreen : Screen
 			if (Profiles.current.options.gameType == -1)
 			{
 				// то запустить выбор режима игры
-				RequestDialog<int>.DoShow("mode_select", new Action<RequestDialog<int>>(a => { PlayGame();}));
+				RequestDialog<int>.DoShow("mode_select", a => { PlayGame();});
 			}
 			// иначе
 			else
@@ -181,14 +181,14 @@ public class MainMenuScreen : Screen
 		{
 			template = "yesno_dialog_mobile";
 		}
-		RequestDialog<bool>.DoShow(template, new Action<RequestDialog<bool>>(dialog =>
+		RequestDialog<bool>.DoShow(template, dialog =>
 		{
 			if (dialog.result == true)
 			{
 				m_exitButton.ignoreMouse = true;
 				Application.Quit();
 			}
-		}), Localization.GetString("want_to_exit"));
+		}, Localization.GetString("want_to_exit"));
 	}
 	
     /// <summary>
@@ -336,14 +336,14 @@ public class MainMenuScreen : Screen
             AddTimer(0.5f, (timer) =>
             {
                 m_inputBlocker.Hide();
-                RequestDialog<string>.DoShow("newProfile", new Action<RequestDialog<string>>(dialog =>
+                RequestDialog<string>.DoShow("newProfile", dialog =>
                 {
                     if (dialog.result != string.Empty)
                     {
                         Profiles.AddProfile(dialog.result, true);
                         Profiles.Save();
                     }
-                }), null, true);
+                }, null, true);
             });
         }
 		else

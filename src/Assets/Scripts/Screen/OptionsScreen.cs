@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using UnityEngine;
 
@@ -39,8 +38,8 @@ public class OptionsScreen : Screen
 	{
 		base.Awake();
 
-		m_buttonOK.onMouseClick += new Action<MouseResponder>(OnBtnOk);
-		m_buttonCancel.onMouseClick += new Action<MouseResponder>(OnBtnCancel);
+		m_buttonOK.onMouseClick += OnBtnOk;
+		m_buttonCancel.onMouseClick += OnBtnCancel;
 	}
 
     /// <summary>
@@ -96,7 +95,7 @@ public class OptionsScreen : Screen
 
         m_btnDifficulty.onMouseClick += (MouseResponder click) =>
         {
-            RequestDialog<int>.DoShow("mode_select", new Action<RequestDialog<int>>(a => { }));
+            RequestDialog<int>.DoShow("mode_select", a => { });
         };
 
 	}
@@ -128,7 +127,7 @@ public class OptionsScreen : Screen
     /// Тест воиспроизведения звука при перемещении скролл-бара
     /// </summary>
     /// <param name="p">Позиция скролл-бара</param>
-	private void PLaySliderSound(ref float p)
+	private void PlaySliderSound(ref float p)
 	{		
 	}
 

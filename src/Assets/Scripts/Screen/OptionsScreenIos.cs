@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 
 using UnityEngine;
@@ -37,8 +36,8 @@ public class OptionsScreenIos : Screen
 	{
 		base.Awake();
 
-		m_buttonOK.onMouseClick += new Action<MouseResponder>(OnBtnOk);
-		m_buttonCancel.onMouseClick += new Action<MouseResponder>(OnBtnCancel);
+		m_buttonOK.onMouseClick += OnBtnOk;
+		m_buttonCancel.onMouseClick += OnBtnCancel;
 	}
 
 	public override void Start()
@@ -157,7 +156,7 @@ public class OptionsScreenIos : Screen
     /// Тест воиспроизведения звука при перемещении скролл-бара
     /// </summary>
     /// <param name="p">Позиция скролл-бара</param>
-	private void PLaySliderSound(ref float p)
+	private void PlaySliderSound(ref float p)
 	{		
 	}
 

@@ -173,12 +173,12 @@ public class Script_scene_endlevel : QuestScene {
 			IngamePanel.instance.textCurrentScore = int.Parse(levelScore);
 		}
 		
-		float barX = (float)int.Parse(levelScore) / (float)LevelController.GetThreeStarsScore(int.Parse(Profiles.current.lastLevel));
+		float barX = (float)int.Parse(levelScore) / LevelController.GetThreeStarsScore(int.Parse(Profiles.current.lastLevel));
 		if (barX > 1f) {
 			barX = 1f;
 		}
 		
-		_progresBarCoroutine = EndLelvelProgresCoroution(barX);
+		_progresBarCoroutine = EndLevelProgresCoroutine(barX);
 		StartCoroutine(_progresBarCoroutine);
 		
 
@@ -186,17 +186,17 @@ public class Script_scene_endlevel : QuestScene {
 			StartCoroutine(ActionStar(s_starOneBig));
 		}
 		
-		Scene.CurrentScene.AddTimer (1f, new System.Action <Timer> (delegate(Timer t) {
+		Scene.CurrentScene.AddTimer (1f, delegate(Timer t) {
 			if ( !s_starTwoBig.visible && barX >= LevelController.needProgresForTwoStar ) {
 				StartCoroutine(ActionStar(s_starTwoBig));
 			}
-		}));
+		});
 		
-		Scene.CurrentScene.AddTimer (1.8f, new System.Action <Timer> (delegate(Timer t) {
+		Scene.CurrentScene.AddTimer (1.8f, delegate(Timer t) {
 			if ( !s_starThreeBig.visible && barX >= LevelController.needProgresForThreeStar ) {
 				StartCoroutine(ActionStar(s_starThreeBig));
 			}
-		}));
+		});
 	}
 	
 	public static void CreateBackground() {
@@ -210,12 +210,12 @@ public class Script_scene_endlevel : QuestScene {
 		bg.Show();
 	}
 	
-	IEnumerator EndLelvelProgresCoroution(float barX) {
+	IEnumerator EndLevelProgresCoroutine(float barX) {
 		int endFrame = (int)((IngamePanel.instance.progresLine.framesCount  - 1) * barX);
 		IngamePanel.instance.ProgresBarResetValue();
 		Debug.Log("endframe = " + endFrame);
 		while (IngamePanel.instance.progresLine.frame < endFrame) {
-			float currentPercent = (float)IngamePanel.instance.progresLine.frame / (float)IngamePanel.instance.progresLine.framesCount;
+			float currentPercent = (float)IngamePanel.instance.progresLine.frame / IngamePanel.instance.progresLine.framesCount;
 			++IngamePanel.instance.progresLine.frame;
 			
 			if (!IngamePanel.instance.s_starOne.visible && currentPercent >= LevelController.needProgresForOneStar) {

@@ -9,7 +9,7 @@ public class ProfilesScreen : Screen {
 	public ColorPlane m_fade = null;
 	const int _maxProfiles = 6;
 	
-	List<TextMesh> _lables = new List<TextMesh>();
+	List<TextMesh> _labels = new List<TextMesh>();
 	List<Sprite> _textZones = new List<Sprite>();
 	int _selectedIndex = -1;
 	
@@ -28,8 +28,8 @@ public class ProfilesScreen : Screen {
 		}
 
 		m_btnNew.onMouseClick += delegate(MouseResponder btnNew) {
-			if (_lables.Count < _maxProfiles) {
-				if (_lables.Count == 0) {
+			if (_labels.Count < _maxProfiles) {
+				if (_labels.Count == 0) {
 					ShowNewProfileScreen(true);
 				} else {
 					ShowNewProfileScreen(false);
@@ -41,20 +41,20 @@ public class ProfilesScreen : Screen {
 		};
 		
 		m_btnDelete.onMouseClick += delegate(MouseResponder btnDelete) {
-			if (_lables.Count > 0 && _selectedIndex != -1) {
+			if (_labels.Count > 0 && _selectedIndex != -1) {
 				string dialogName = App.isPhone ? "yesno_dialog_mobile" : "yesno_dialog";
 				RequestDialog<bool>.DoShow (dialogName, delegate(RequestDialog<bool> dialog) {
 					if (dialog.result) {
 						DeleteLabel (_selectedIndex);
-						ResortLables ();
-						if (_lables.Count > 0) {
+						ResortLabels ();
+						if (_labels.Count > 0) {
 							Select (0);
 						} else {
 							Unselect ();							
 							NotificationCenter.Post ("LastProfileDelete", this);
 						}
 					}
-					if (_lables.Count == 0) {
+					if (_labels.Count == 0) {
 						ShowNewProfileScreen (true);
 					}
 				}, 
@@ -63,7 +63,7 @@ public class ProfilesScreen : Screen {
 		};
 		
 		m_btnOk.onMouseClick += delegate(MouseResponder btnOk) {
-			Profiles.SetCurrent(_lables[_selectedIndex].text);
+			Profiles.SetCurrent(_labels[_selectedIndex].text);
 			Profiles.ApplyCurrent();
 			
 			NotificationCenter.Post("ProfileChoosed", this);
@@ -76,42 +76,42 @@ public class ProfilesScreen : Screen {
 			AddLabel(profile);
 		}
 		
-		for (int index = 0; index < _lables.Count; ++index) {
-			if (Profiles.current != null && Profiles.current.name == _lables[index].text) {
+		for (int index = 0; index < _labels.Count; ++index) {
+			if (Profiles.current != null && Profiles.current.name == _labels[index].text) {
 				Select(index);
 			}			
 		}
 		
-		if (_lables.Count == 0) {
+		if (_labels.Count == 0) {
 			ShowNewProfileScreen(true);			
 		}
 	}
 	
 	TextMesh CreateText(string text, int index, string fontName) {
-		TextMesh lable = text.CreateTextMesh(fontName, 10f, false, 0f, string.Empty);
-		lable.transform.parent = _textZones[index].transform;
-		lable.lineSpacing = 0.7f;
+		TextMesh label = text.CreateTextMesh(fontName, 10f, false, 0f, string.Empty);
+		label.transform.parent = _textZones[index].transform;
+		label.lineSpacing = 0.7f;
 		if (App.isPhone) {
-			lable.transform.localScale = Vector3.one;
+			label.transform.localScale = Vector3.one;
 		}
-		lable.transform.localPosition = new Vector3(0,0,-1);
-		lable.GetComponent<Renderer>().material.color = new Color32(255, 255, 255, 255);			
+		label.transform.localPosition = new Vector3(0,0,-1);
+		label.GetComponent<Renderer>().material.color = new Color32(255, 255, 255, 255);			
 		
-		return lable;
+		return label;
 	}
 	
 	void AddLabel(string text) {
-		_lables.Add(CreateText(text, _lables.Count, "nrkis"));
-		Select(_lables.Count - 1);
+		_labels.Add(CreateText(text, _labels.Count, "nrkis"));
+		Select(_labels.Count - 1);
 		Profiles.AddProfile(text, false);
 	}
 	
 	void DeleteLabel(int index) {
-		Profiles.Remove(_lables[index].text);
-		DestroyImmediate(_lables[index].gameObject);
-		_lables.RemoveAt(index);
-		if (_lables.Count > 0) {
-			Profiles.SetCurrent(_lables[0].text);
+		Profiles.Remove(_labels[index].text);
+		DestroyImmediate(_labels[index].gameObject);
+		_labels.RemoveAt(index);
+		if (_labels.Count > 0) {
+			Profiles.SetCurrent(_labels[0].text);
 		} 
 	}
 	
@@ -126,8 +126,8 @@ public class ProfilesScreen : Screen {
 	bool IsExistName(string name) {
 		name = name.Trim();
 		
-		foreach (TextMesh lable in _lables) {
-			if (name.ToUpper() == lable.text.ToUpper()) {
+		foreach (TextMesh label in _labels) {
+			if (name.ToUpper() == label.text.ToUpper()) {
 				return true;
 			}
 		}
@@ -155,13 +155,13 @@ public class ProfilesScreen : Screen {
 		}
 	}
 	
-	void ResortLables() {
+	void ResortLabels() {
 		for (int index = 0; index < _textZones.Count; ++index) {
-			if (_lables.Count <= index) {
+			if (_labels.Count <= index) {
 				break;
 			}
-			_lables[index].transform.parent = _textZones[index].transform;
-			_lables[index].transform.localPosition = new Vector3(0f, 0f, -1f);
+			_labels[index].transform.parent = _textZones[index].transform;
+			_labels[index].transform.localPosition = new Vector3(0f, 0f, -1f);
 		}
 	}
 	
