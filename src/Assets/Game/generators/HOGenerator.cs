@@ -1186,7 +1186,7 @@ public class HOGenerator
 			Sprite sprite = Sprite.Create("fake_" + tex.name, Shader.Find("evnodor/Sprites/Normal"), tex);
 			sprite.transform.parent = Scene.CurrentScene.transform;
 			sprite.HotSpotToCenter();
-			x = isTrue ? UnityEngine.Random.Range(300, UI.middle.x) : UnityEngine.Random.Range(UI.middle.x, App.ScreenWidth - 300);
+			x = isTrue ? UnityEngine.Random.Range(OFFSET_LEFT, UI.middle.x) : UnityEngine.Random.Range(UI.middle.x, App.ScreenWidth - OFFSET_RIGHT);
 			y = UnityEngine.Random.Range(OFFSET_BOTTOM, App.ScreenHeight - OFFSET_TOP);
 			sprite.transform.localPosition = new Vector3(x, y, z);
 			sprite.transform.eulerAngles = new Vector3(0, 0, UnityEngine.Random.Range(0, 360));
@@ -2055,8 +2055,8 @@ public class HOGenerator
 				foreach (Sprite sprite in newListForTools) {
 					if (item.name == sprite.name) {
 						if (item != sprite) {
-							if (Vector3.Distance (new Vector3 (imageXb, imageYb, item.transform.position.z), sprite.spriteEndPos) < 300) {
-								while (Vector3.Distance (new Vector3 (imageXb, imageYb, item.transform.position.z), sprite.spriteEndPos) < 300) {
+							if (Vector3.Distance (new Vector3 (imageXb, imageYb, item.transform.position.z), sprite.spriteEndPos) < MIN_DISTANCE) {
+								while (Vector3.Distance (new Vector3 (imageXb, imageYb, item.transform.position.z), sprite.spriteEndPos) < MIN_DISTANCE) {
 									imageXb = UnityEngine.Random.Range (OFFSET_LEFT, App.ScreenWidth - OFFSET_RIGHT);
 									imageYb = UnityEngine.Random.Range (OFFSET_BOTTOM, App.ScreenHeight - OFFSET_TOP);
 								}
@@ -2319,7 +2319,7 @@ public class HOGenerator
 		foreach (Vector3 vect in coordsList)
 		{
 			float dist = Vector3.Distance(vec1, vect);
-			if (dist > 0 && dist < 300)
+			if (dist > 0 && dist < MIN_DISTANCE)
 			{
 				return false;
 			}
