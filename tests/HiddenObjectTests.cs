@@ -49,6 +49,7 @@ namespace Tests
 		{
 			using (Game game = Level(1))
 			{
+				Assert.Contains(PlayerLoop.objects, g => g.name.EndsWith("_a16"));
 				GameObject fake = PlayerLoop.objects.First(g => g.name.StartsWith("fake_"));
 				Vector3 place = fake.transform.position;
 				game.Click(fake);
@@ -72,6 +73,7 @@ namespace Tests
 			{
 				List<Sprite> crystals = Object.FindObjectsOfType<Sprite>().Where(s => s.name.StartsWith("crystal_")).ToList();
 				Assert.Equal(10, crystals.Count);
+				Assert.Contains(crystals, c => c.texture.name == "crystal_2");
 				foreach (Sprite crystal in crystals)
 				{
 					crystal.LeftMouseClick(crystal.pos);

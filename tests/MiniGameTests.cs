@@ -46,6 +46,7 @@ namespace Tests
 			{
 				List<MemoryGenerator.Cell> cells = MemoryGenerator.gameCells.ToList();
 				Assert.Equal(30, cells.Count);
+				Assert.NotEqual(cells[28].pairID, cells[29].pairID);
 				MemoryGenerator.Cell a = cells[0];
 				MemoryGenerator.Cell other = cells.First(c => c.pairID != a.pairID);
 				Turn(game, a, other);
@@ -90,6 +91,7 @@ namespace Tests
 			{
 				List<MemoryGenerator.Cell> cells = MemoryGenerator.gameCells.ToList();
 				Assert.Equal(new[] { 30, 20, 12 }, cells.GroupBy(c => c.layer).Select(g => g.Count()));
+				Assert.Contains(cells, c => c.pairID == "memory32");
 				MemoryGenerator.Cell under = cells.First(c => c.layer == 1);
 				Assert.Equal(0.5f, under.backImage.opacity);
 				game.Click(under.backImage.gameObject);

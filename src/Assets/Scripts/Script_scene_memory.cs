@@ -24,7 +24,7 @@ public class Script_scene_memory : QuestScene {
 		base.Start();
 		
 		CreateBackground();
-		AudioSystem.PlayMusic(randomMusic[UnityEngine.Random.Range(0, randomMusic.Count - 1)], randomMusic);
+		AudioSystem.PlayMusic(randomMusic[UnityEngine.Random.Range(0, randomMusic.Count)], randomMusic);
 		
 		IngamePanel.instance.textLevelNumber = Profiles.current.lastLevel;
 		MemoryGenerator.GenerateMemories(LevelController.memoryAttributes.layers);

@@ -94,14 +94,14 @@ public class HOGenerator
 		}
 		for (int i = 0; i < pairsCount; i++)
 		{
-			int index = UnityEngine.Random.Range(0, allFiles.Count - 1);
+			int index = UnityEngine.Random.Range(0, allFiles.Count);
 			Texture2D tex = allFiles[index];
 			allFiles.Remove(tex);
 			pairTexList.Add(tex);
 		}
 		for (int i = 0; i < fakeCount; i++)
 		{
-			int index = UnityEngine.Random.Range(0, allFiles.Count - 1);
+			int index = UnityEngine.Random.Range(0, allFiles.Count);
 			Texture2D tex = allFiles[index];
 			allFiles.Remove(tex);
 			fakeTexList.Add(tex);
@@ -369,14 +369,14 @@ public class HOGenerator
 		}
 		for (int i = 0; i < pairsCount; i++)
 		{
-			int index = UnityEngine.Random.Range(0, allFiles.Count - 1);
+			int index = UnityEngine.Random.Range(0, allFiles.Count);
 			Texture2D tex = allFiles[index];
 			allFiles.Remove(tex);
 			pairTexList.Add(tex);
 		}
 		for (int i = 0; i < fakeCount; i++)
 		{
-			int index = UnityEngine.Random.Range(0, allFiles.Count - 1);
+			int index = UnityEngine.Random.Range(0, allFiles.Count);
 			Texture2D tex = allFiles[index];
 			allFiles.Remove(tex);
 			fakeTexList.Add(tex);
@@ -645,14 +645,14 @@ public class HOGenerator
 		}
 		for (int i = 0; i < pairsCount; i++)
 		{
-			int index = UnityEngine.Random.Range(0, allFiles.Count - 1);
+			int index = UnityEngine.Random.Range(0, allFiles.Count);
 			Texture2D tex = allFiles[index];
 			allFiles.Remove(tex);
 			pairTexList.Add(tex);
 		}
 		for (int i = 0; i < fakeCount; i++)
 		{
-			int index = UnityEngine.Random.Range(0, allFiles.Count - 1);
+			int index = UnityEngine.Random.Range(0, allFiles.Count);
 			Texture2D tex = allFiles[index];
 			allFiles.Remove(tex);
 			fakeTexList.Add(tex);
@@ -910,14 +910,14 @@ public class HOGenerator
 		}
 		for (int i = 0; i < pairsCount; i++)
 		{
-			int index = UnityEngine.Random.Range(0, allFiles.Count - 1);
+			int index = UnityEngine.Random.Range(0, allFiles.Count);
 			Texture2D tex = allFiles[index];
 			allFiles.Remove(tex);
 			pairTexList.Add(tex);
 		}
 		for (int i = 0; i < fakeCount; i++)
 		{
-			int index = UnityEngine.Random.Range(0, allFiles.Count - 1);
+			int index = UnityEngine.Random.Range(0, allFiles.Count);
 			Texture2D tex = allFiles[index];
 			allFiles.Remove(tex);
 			fakeTexList.Add(tex);
@@ -1158,14 +1158,14 @@ public class HOGenerator
 		}
 		for (int i = 0; i < pairsCount; i++)
 		{
-			int index = UnityEngine.Random.Range(0, allFiles.Count - 1);
+			int index = UnityEngine.Random.Range(0, allFiles.Count);
 			Texture2D tex = allFiles[index];
 			allFiles.Remove(tex);
 			pairTexList.Add(tex);
 		}
 		for (int i = 0; i < fakeCount; i++)
 		{
-			int index = UnityEngine.Random.Range(0, allFiles.Count - 1);
+			int index = UnityEngine.Random.Range(0, allFiles.Count);
 			Texture2D tex = allFiles[index];
 			allFiles.Remove(tex);
 			fakeTexList.Add(tex);
@@ -1275,14 +1275,14 @@ public class HOGenerator
 		}
 		for (int i = 0; i < pairsCount; i++)
 		{
-			int index = UnityEngine.Random.Range(0, allFiles.Count - 1);
+			int index = UnityEngine.Random.Range(0, allFiles.Count);
 			Texture2D tex = allFiles[index];
 			allFiles.Remove(tex);
 			pairTexList.Add(tex);
 		}
 		for (int i = 0; i < fakeCount; i++)
 		{
-			int index = UnityEngine.Random.Range(0, allFiles.Count - 1);
+			int index = UnityEngine.Random.Range(0, allFiles.Count);
 			Texture2D tex = allFiles[index];
 			allFiles.Remove(tex);
 			fakeTexList.Add(tex);
@@ -1529,7 +1529,7 @@ public class HOGenerator
 		}
 		for (int i = 0; i < pairsCount; i++)
 		{
-			int index = UnityEngine.Random.Range(0, allFiles.Count - 1);
+			int index = UnityEngine.Random.Range(0, allFiles.Count);
 			Texture2D tex = allFiles[index];
 			allFiles.Remove(tex);
 			pairTexList.Add(tex);
@@ -1550,7 +1550,7 @@ public class HOGenerator
 			addCrystal = !addCrystal;
 			for (int j = 0; j < 2; j++)
 			{
-				int zIndex = zIndexes[UnityEngine.Random.Range(0, zIndexes.Count-1)];
+				int zIndex = zIndexes[UnityEngine.Random.Range(0, zIndexes.Count)];
 				zIndexes.Remove(zIndex);
 
 				float z = - PAIRS_INTERVAL * zIndex + PAIRS_Z_OFFSET;
@@ -1699,7 +1699,7 @@ public class HOGenerator
 	{
 		stats.crystalsTotal++;
 
-		Texture2D crystalTex = crystals[UnityEngine.Random.Range(0, crystals.Count - 1)];
+		Texture2D crystalTex = crystals[UnityEngine.Random.Range(0, crystals.Count)];
 		Sprite crystalImage = Sprite.Create("crystal_" + crystalTex.name, Shader.Find("evnodor/Sprites/Normal"), crystalTex);
 		crystalImage.transform.parent = Scene.CurrentScene.transform;
 		crystalImage.HotSpotToCenter();
@@ -1763,7 +1763,7 @@ public class HOGenerator
 	{
 		while (true)
 		{
-			int index = UnityEngine.Random.Range(0, pieceList.Count - 1);
+			int index = UnityEngine.Random.Range(0, pieceList.Count);
 			Sprite piece = null;
 			if (pieceList.Count > 0 && index < pieceList.Count)
 			{
@@ -2074,7 +2074,7 @@ public class HOGenerator
 	//leavesMethods
 	public static void GenerateLeaves(List<Texture2D> leaves ,int leafNumber)
 	{
-		Texture2D tempTex = leaves[UnityEngine.Random.Range(0, leaves.Count - 1)];
+		Texture2D tempTex = leaves[UnityEngine.Random.Range(0, leaves.Count)];
 		Sprite leafImage = Sprite.Create(tempTex.name + leafNumber, Shader.Find("evnodor/Sprites/Normal"), tempTex);
 		leafImage.transform.parent = Scene.CurrentScene.transform;
 		leafImage.HotSpotToCenter();

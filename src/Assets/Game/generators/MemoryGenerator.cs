@@ -112,7 +112,7 @@ public class MemoryGenerator
 						{
 							PairTexture pairTex = new PairTexture();
 
-							int numTexture = Random.Range(0, allMemTextures.Count - 1);
+							int numTexture = Random.Range(0, allMemTextures.Count);
 							Texture2D tex = allMemTextures[numTexture];
 
 							allMemTextures.Remove(tex);
@@ -129,7 +129,7 @@ public class MemoryGenerator
 						{
 							PairTexture pairTex = new PairTexture();
 
-							int numTexture = Random.Range(0, allMemTextures.Count - 1);
+							int numTexture = Random.Range(0, allMemTextures.Count);
 							Texture2D tex = allMemTextures[numTexture];
 
 							allMemTextures.Remove(tex);
@@ -146,7 +146,7 @@ public class MemoryGenerator
 						{
 							PairTexture pairTex = new PairTexture();
 
-							int numTexture = Random.Range(0, allMemTextures.Count - 1);
+							int numTexture = Random.Range(0, allMemTextures.Count);
 							Texture2D tex = allMemTextures[numTexture];
 
 							allMemTextures.Remove(tex);
@@ -171,7 +171,7 @@ public class MemoryGenerator
 
 					newCell.backImage = Sprite.Create("back_" + layer + "_" + i + "_" + j, Shader.Find("evnodor/Sprites/Normal"), Resources.Load("memory_cards/card_back") as Texture2D);
 
-					int numTexture = Random.Range(0, texturesForLayer.Count - 1);
+					int numTexture = Random.Range(0, texturesForLayer.Count);
 					PairTexture tx = texturesForLayer[numTexture];
 
 					newCell.frontImage = Sprite.Create("front_" + layer + "_" + i + "_" + j, Shader.Find("evnodor/Sprites/Normal"), tx.texture);
