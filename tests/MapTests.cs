@@ -99,6 +99,9 @@ namespace Tests
 				game.Do("click m_playButton", "click m_checkBoxVeryCasual", "click m_buttonOK", "click m_btnOk");
 				Assert.Equal(86400, LevelController.pairsAttributes.baseTime);
 				Assert.False(Game.Find("m_textTimeLeft").activeSelf);
+				game.Do("wait 5");
+				PlayerLoop.objects.Where(g => g.name.StartsWith("pair_")).GroupBy(g => g.name).First().ToList().ForEach(game.Click);
+				Assert.Equal("5", Game.Text("m_textCurrentScore"));
 				Profiles.current.options.gameType = 1;
 				game.Do("click m_menuButton", "click m_btnMainMenu", "click m_mapButton", "click 1");
 				Assert.Equal("1", Profiles.current.lastLevel);

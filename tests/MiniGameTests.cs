@@ -53,7 +53,9 @@ namespace Tests
 				Assert.False(a.isOpened);
 				Assert.True(a.backImage.visible);
 				Assert.Equal("15", Game.Text("m_textPairsLeft"));
+				game.Do("wait 5");
 				Turn(game, a, cells.Last(c => c.pairID == a.pairID));
+				Assert.Equal("20", Game.Text("m_textCurrentScore"));
 				Assert.True(a.frontImage == null);
 				Assert.Equal("14", Game.Text("m_textPairsLeft"));
 				LevelController.hintsCount = 1;

@@ -1858,7 +1858,6 @@ public class HOGenerator
 
 		LevelController.currentScore = 0;
 		pairsFound = 0;
-		lastPairTime = 455;
 		comboMultiplier = 1;
 
 		// test stats

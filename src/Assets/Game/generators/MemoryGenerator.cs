@@ -565,7 +565,6 @@ public class MemoryGenerator
 		
 		pairsFound = 0;
 		
-		lastPairTime = 0;
 		comboMultiplier = 1;
 		
 		stats.levelScore = 0;
