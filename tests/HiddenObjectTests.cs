@@ -159,6 +159,12 @@ namespace Tests
 					Assert.Equal(left, PairsLeft());
 					Find(game, sets[0].Skip(sets[0].Count - 1));
 					Assert.Equal((int.Parse(left) - 1).ToString(), PairsLeft());
+					for (int start = 0; level == 8 && start < 3; start++)
+					{
+						LevelController.StartLevel(level);
+						game.Do("wait 1", "click m_btnOk", "wait 3");
+						Assert.All(Sets(), set => Assert.All(set.Skip(1), piece => Assert.All(set.TakeWhile(other => other != piece), other => Assert.True(Vector3.Distance(piece.transform.position, other.transform.position) >= HOGenerator.MIN_DISTANCE))));
+					}
 				}
 			}
 		}
@@ -170,6 +176,7 @@ namespace Tests
 			{
 				List<GameObject> set = Sets()[0];
 				Assert.Equal(4, set.Count);
+				Assert.All(Sets(), pieces => Assert.Matches("^pair_[ab]", pieces[0].name));
 				GameObject[] big = set.Where(piece => piece.transform.localScale.x == 1f).ToArray();
 				GameObject[] small = set.Where(piece => piece.transform.localScale.x == 0.5f).ToArray();
 				Find(game, big);

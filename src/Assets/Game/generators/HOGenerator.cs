@@ -722,7 +722,6 @@ public class HOGenerator
 				x = UnityEngine.Random.Range(OFFSET_LEFT, App.ScreenWidth - OFFSET_RIGHT);
 				y = UnityEngine.Random.Range(OFFSET_BOTTOM, App.ScreenHeight - OFFSET_TOP);
 				
-				coordsList.Add(new Vector3(x, y, pairZ));
 				if (i != 0)
 				{
 					if (!CheckDistance(new Vector3(x, y, pairZ), coordsList))
@@ -734,6 +733,7 @@ public class HOGenerator
 						}
 					}
 				}
+				coordsList.Add(new Vector3(x, y, pairZ));
 				
 				sprite.transform.localPosition = new Vector3(x, y, pairZ);
 				sprite.transform.eulerAngles = new Vector3(0, 0, UnityEngine.Random.Range(0, 360));
@@ -1268,7 +1268,7 @@ public class HOGenerator
 		foreach (string group in groups)
 		{
 			UnityEngine.Debug.Log("grp " + group);
-			foreach (Texture2D tex in Resources.LoadAll<Texture2D>("ho_halfs"))
+			foreach (Texture2D tex in Resources.LoadAll<Texture2D>("ho_elements/" + group))
 			{
 				allFiles.Add(tex);
 			}
