@@ -97,7 +97,16 @@ namespace Tests
 			using (Game game = Level(5))
 			{
 				Vector3[] places = Sets().SelectMany(set => set).Select(piece => piece.transform.position).ToArray();
-				game.Do("wait 3");
+				List<Sprite> pieces = Sets().SelectMany(set => set).Select(piece => piece.GetComponent<Sprite>()).ToList();
+				for (int second = 0; second < 3; second++)
+				{
+					Vector3[] ends = pieces.Select(piece => piece.spriteEndPos).ToArray();
+					game.Do("wait 1");
+					foreach (Sprite moved in pieces.Where((piece, i) => piece.spriteEndPos != ends[i]))
+					{
+						Assert.All(pieces.Where(partner => partner.name == moved.name && partner != moved), partner => Assert.True(Vector3.Distance(moved.spriteEndPos, partner.transform.position) >= 700));
+					}
+				}
 				Assert.NotEqual(places, Sets().SelectMany(set => set).Select(piece => piece.transform.position).ToArray());
 			}
 		}

@@ -1772,20 +1772,19 @@ public class HOGenerator
 			
 			if (piece != null)
 			{
+				imageXb = UnityEngine.Random.Range(OFFSET_LEFT, App.ScreenWidth - OFFSET_RIGHT);
+				imageYb = UnityEngine.Random.Range(OFFSET_BOTTOM, App.ScreenHeight - OFFSET_TOP);
 				foreach (Sprite sprite in sceneGamingObjects)
 				{
 					if (sprite != null)
 					{
-						imageXb = UnityEngine.Random.Range(OFFSET_LEFT, App.ScreenWidth - OFFSET_RIGHT);
-						imageYb = UnityEngine.Random.Range(OFFSET_BOTTOM, App.ScreenHeight - OFFSET_TOP);
-						
 						if (sprite.name == piece.name)
 						{
 							if (sprite != piece)
 							{
-								if (Vector3.Distance(new Vector3(imageXb, imageYb, sprite.transform.position.z), piece.spriteEndPos) < 700)
+								if (Vector3.Distance(new Vector3(imageXb, imageYb, sprite.transform.position.z), sprite.transform.position) < 700)
 								{
-									while (Vector3.Distance(new Vector3(imageXb, imageYb, sprite.transform.position.z), piece.spriteEndPos) < 700)
+									while (Vector3.Distance(new Vector3(imageXb, imageYb, sprite.transform.position.z), sprite.transform.position) < 700)
 									{
 										imageXb = UnityEngine.Random.Range(OFFSET_LEFT, App.ScreenWidth - OFFSET_RIGHT);
 										imageYb = UnityEngine.Random.Range(OFFSET_BOTTOM, App.ScreenHeight - OFFSET_TOP);
@@ -1794,10 +1793,10 @@ public class HOGenerator
 							}
 							
 						}
-						piece.spriteEndPos = new Vector3(imageXb, imageYb, piece.transform.position.z);
-						piece.RunAction(Actions.MoveTo.Create(0.4f, new Vector3(imageXb, imageYb, piece.transform.position.z)));
 					}
 				}
+				piece.spriteEndPos = new Vector3(imageXb, imageYb, piece.transform.position.z);
+				piece.RunAction(Actions.MoveTo.Create(0.4f, new Vector3(imageXb, imageYb, piece.transform.position.z)));
 			} 
 			yield return new WaitForSeconds(1);
 		}
