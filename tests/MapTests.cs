@@ -61,7 +61,9 @@ namespace Tests
 				Assert.Equal(Game.Find("4").transform.position.x, Game.Find("s_highLight").transform.localPosition.x);
 				Point("m_btnClose");
 				Assert.Equal(-600f, Game.Find("s_highLight").transform.localPosition.x);
-				game.Do("click arrowNext");
+				Game.Get<Button>("arrowNext").LeftMouseClick(new Vector2());
+				Assert.All(new[] { "11", "19" }, n => Assert.Equal(2, Game.Get<Sprite>(n).frame));
+				game.Do("wait 1");
 				Assert.NotNull(Game.Find("zone_2"));
 				Assert.True(Game.Find("arrowPrev").activeSelf);
 				game.Do("click arrowPrev", "click m_btnClose");
@@ -78,7 +80,11 @@ namespace Tests
 				game.Do("click m_mapButton");
 				Assert.Null(Game.Get<Sprite>("s_btnDoor").onMouseClick);
 				GameState.Set("level_10_score", 1300f);
+				GameState.Set("level_5_score", 500f);
 				GameState.Set("max_level", "10");
+				game.Do("click m_btnClose", "click m_mapButton", "click arrowPrev");
+				Assert.Null(Game.Get<Sprite>("s_btnDoor").onMouseClick);
+				GameState.Set("level_5_score", 12000f);
 				game.Do("click m_btnClose", "click m_mapButton", "click arrowPrev");
 				Assert.Equal(2, Game.Get<Sprite>("s_btnDoor").frame);
 				Assert.True(GameState.Has("zone_1_complete"));

@@ -311,8 +311,8 @@ public class script_scene_map : Screen {
 		_currentZone.transform.localPosition = new Vector3(-4, 16, -120);
 		_currentZone.name = "zone_" + zoneNum;
 		
-		for (int i = 0; i < zones.transform.GetChild(0).childCount; i++) {
-			zones.transform.GetChild(0).transform.GetChild(i).GetComponent<Sprite>().frame = 2;
+		for (int i = 0; i < _currentZone.transform.childCount; i++) {
+			_currentZone.transform.GetChild(i).GetComponent<Sprite>().frame = 2;
 		}
 		
 		App.screenStack.Top().AddTimer(0.1f, 
@@ -465,21 +465,20 @@ public class script_scene_map : Screen {
 		
 		float levelsInZone = 0;
 		float levelsCompleted = 0;
-		bool lastLevelHasStars = true;
+		bool everyLevelHasStars = true;
 		
 		levelsInZone = zones.transform.GetChild(0).childCount * 3;
 		
 		for (int i = 0; i < zones.transform.GetChild(0).childCount; i++) {
 			if (zones.transform.GetChild(0).transform.GetChild(i).transform.childCount != 0) {
 				levelsCompleted += zones.transform.GetChild(0).transform.GetChild(i).transform.childCount;
-				lastLevelHasStars = true;
 			} else {
-				lastLevelHasStars = false;
+				everyLevelHasStars = false;
 			}	
 		}
 		zoneProgresNum.GetComponent<TextMesh>().text = levelsCompleted + "/" + (int)(levelsInZone * 0.75f);
 		
-		if (levelsCompleted >= (int)(levelsInZone * 0.75f) && lastLevelHasStars) {
+		if (levelsCompleted >= (int)(levelsInZone * 0.75f) && everyLevelHasStars) {
 			s_btnDoor.GetComponent<Sprite>().frame = 2;
 			s_btnDoor.onMouseClick = (a) => {DoorAction();};
 			GameState.Set("zone_" + _currentZoneNum + "_complete");
