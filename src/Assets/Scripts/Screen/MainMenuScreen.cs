@@ -288,7 +288,7 @@ public class MainMenuScreen : Screen
                 {
                     AddTimer(1f, a =>
                     {
-                        MessageDialog.DoShow("message_dialog", Localization.GetString("ce_is_complete", "common"), seconds: 7f);
+                        MessageDialog.DoShow("message_dialog", Localization.GetString("standart_game_finished", "common"), seconds: 7f);
                         GameState.Set("SHOW_SE_FINISHED_MESSAGE", true);
                     });
                 }

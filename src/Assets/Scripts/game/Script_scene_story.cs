@@ -134,7 +134,7 @@ public class Script_scene_story : QuestScene
         if (index < allFiles.Count)
         {
             AudioSystem.PlaySound("common/open_note", false);
-            m_storyText.text = Localization.GetString(group + "_" + chapter.ToString() + "_" + allFiles[index].name, "stories");
+            m_storyText.text = Localization.GetString(group + "_" + chapter.ToString() + "_" + allFiles[index].name.Replace("_small", ""), "stories");
             m_storyText.AlignWords(TEXT_ALIGN_SIZE);
             m_layerImage.texture = allFiles[index];
         }

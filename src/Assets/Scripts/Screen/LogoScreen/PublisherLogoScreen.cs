@@ -91,7 +91,7 @@ public class PublisherLogoScreen : LogoScreen
                         if (File.Exists(fullpath))
                         {
                             Texture2D tex = new Texture2D(App.ScreenWidth, App.ScreenHeight);
-                            FileStream fileStream = File.Open(fullpath, FileMode.Open);
+                            FileStream fileStream = File.Open(fullpath, FileMode.Open, FileAccess.Read);
                             BinaryReader reader = new BinaryReader(fileStream);
                             tex.LoadImage(reader.ReadBytes((int)fileStream.Length));
                             m_logoTextures.Enqueue(tex);
