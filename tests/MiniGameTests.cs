@@ -42,11 +42,12 @@ namespace Tests
 		[Fact]
 		public void MemoryCardsTurnMatchFlyAwayAndWin()
 		{
-			using (Game game = Level(4))
+			using (Game game = Level(12))
 			{
+				LevelController.StartLevel(4);
+				game.Do("wait 1", "click m_btnOk");
 				List<MemoryGenerator.Cell> cells = MemoryGenerator.gameCells.ToList();
 				Assert.Equal(30, cells.Count);
-				Assert.NotEqual(cells[28].pairID, cells[29].pairID);
 				MemoryGenerator.Cell a = cells[0];
 				MemoryGenerator.Cell other = cells.First(c => c.pairID != a.pairID);
 				Turn(game, a, other);
@@ -61,6 +62,7 @@ namespace Tests
 				LevelController.hintsCount = 1;
 				game.Do("click m_hintButton");
 				Assert.Equal(2, Object.FindObjectsOfType<Sprite>().Count(s => s.name == "m_hintCircle(Clone)"));
+				Assert.All(MemoryGenerator.gameCells, c => Assert.NotEqual(570f, c.backImage.transform.position.y));
 				TurnAllPairs(game);
 				game.Do("wait 1");
 				Assert.IsType<Script_scene_endlevel>(App.screenStack.Top());
@@ -94,6 +96,7 @@ namespace Tests
 				List<MemoryGenerator.Cell> cells = MemoryGenerator.gameCells.ToList();
 				Assert.Equal(new[] { 30, 20, 12 }, cells.GroupBy(c => c.layer).Select(g => g.Count()));
 				Assert.Contains(cells, c => c.pairID == "memory32");
+				Assert.NotEqual(cells[28].pairID, cells[29].pairID);
 				MemoryGenerator.Cell under = cells.First(c => c.layer == 1);
 				Assert.Equal(0.5f, under.backImage.opacity);
 				game.Click(under.backImage.gameObject);

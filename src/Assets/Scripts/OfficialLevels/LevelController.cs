@@ -329,6 +329,7 @@ public class LevelController
 		pairsAttributes.baseTime = 600;
 		pairsAttributes.fakeCount = 0;
 		pairsAttributes.isMoving = false;
+		HOGenerator.isStaying = false;
 		pairsAttributes.pairsCount = 0;
 		pairsAttributes.createBombs = false;
 		pairsAttributes.countOfBombs = 0;
