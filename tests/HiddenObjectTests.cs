@@ -26,7 +26,7 @@ namespace Tests
 		}
 
 		// The pieces to find, set by set.
-		static List<List<GameObject>> Sets()
+		internal static List<List<GameObject>> Sets()
 		{
 			return PlayerLoop.objects.Where(g => g.name.StartsWith("pair_")).GroupBy(g => g.name).Select(g => g.ToList()).ToList();
 		}
@@ -96,8 +96,8 @@ namespace Tests
 		{
 			using (Game game = Level(5))
 			{
-				Vector3[] places = Sets().SelectMany(set => set).Select(piece => piece.transform.position).ToArray();
 				List<Sprite> pieces = Sets().SelectMany(set => set).Select(piece => piece.GetComponent<Sprite>()).ToList();
+				Vector3[] places = pieces.Select(piece => piece.transform.position).ToArray();
 				for (int second = 0; second < 3; second++)
 				{
 					Vector3[] ends = pieces.Select(piece => piece.spriteEndPos).ToArray();

@@ -106,7 +106,7 @@ namespace Tests
 				Assert.Equal(86400, LevelController.pairsAttributes.baseTime);
 				Assert.False(Game.Find("m_textTimeLeft").activeSelf);
 				game.Do("wait 5");
-				PlayerLoop.objects.Where(g => g.name.StartsWith("pair_")).GroupBy(g => g.name).First().ToList().ForEach(game.Click);
+				HiddenObjectTests.Sets()[0].ForEach(game.Click);
 				Assert.Equal("5", Game.Text("m_textCurrentScore"));
 				Profiles.current.options.gameType = 1;
 				game.Do("click m_menuButton", "click m_btnMainMenu", "click m_mapButton", "click 1");
